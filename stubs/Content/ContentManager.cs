@@ -1,0 +1,147 @@
+// Stand-in for XNA 3.1 ContentManager and ContentLoadException (Microsoft.Xna.Framework.Content). Instead of
+// .xnb files it reads the placeholder formats of the project's content: Texture2D from <asset>.png, SpriteFont
+// from <asset>.spritefont, SoundEffect and Song from <asset>.wav, Model from <asset>.xml (bones and meshes; the
+// skinning Tag through ContentReaders.ReadSkinningData), any other type from <asset>.xml through
+// ContentReaders.Read. Assets are cached by name until Unload. Leaves out ReadAsset/OpenStream overrides,
+// shared resources and Dispose.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Media;
+
+namespace Microsoft.Xna.Framework.Content
+{
+    /// <summary>Thrown when an asset cannot be found or read.</summary>
+    public class ContentLoadException : Exception
+    {
+        public ContentLoadException(string message) : base(message) { }
+        public ContentLoadException(string message, Exception innerException) : base(message, innerException) { }
+    }
+
+    /// <summary>Loads and caches the game's assets from RootDirectory.</summary>
+    public class ContentManager
+    {
+        private readonly Dictionary<string, object> loaded = new Dictionary<string, object>();
+
+        public ContentManager(IServiceProvider serviceProvider) : this(serviceProvider, string.Empty) { }
+
+        public ContentManager(IServiceProvider serviceProvider, string rootDirectory)
+        {
+            ServiceProvider = serviceProvider;
+            RootDirectory = rootDirectory;
+        }
+
+        public IServiceProvider ServiceProvider { get; private set; }
+        public string RootDirectory { get; set; }
+
+        /// <summary>The asset, read on first use and cached by name; ContentLoadException if its file is missing.</summary>
+        public virtual T Load<T>(string assetName)
+        {
+            string key = assetName.Replace('\\', '/');
+            lock (loaded)
+            {
+                object asset;
+                if (!loaded.TryGetValue(key, out asset))
+                {
+                    string path = Path.Combine(RootDirectory, key.Replace('/', Path.DirectorySeparatorChar));
+                    asset = Read(typeof(T), assetName, path);
+                    loaded.Add(key, asset);
+                }
+                return (T)asset;
+            }
+        }
+
+        private static object Read(Type type, string assetName, string path)
+        {
+            if (type == typeof(Texture2D))
+            {
+                return Texture2D.FromPng(Need(assetName, path, ".png"));
+            }
+            if (type == typeof(SpriteFont))
+            {
+                return SpriteFont.FromFile(Need(assetName, path, ".spritefont"));
+            }
+            if (type == typeof(SoundEffect))
+            {
+                return new SoundEffect(Need(assetName, path, ".wav"));
+            }
+            if (type == typeof(Song))
+            {
+                return new Song(assetName, Need(assetName, path, ".wav"));
+            }
+            if (type == typeof(Model))
+            {
+                return ReadModel(XDocument.Load(Need(assetName, path, ".xml")).Root);
+            }
+            return ContentReaders.Read(type, path);
+        }
+
+        private static string Need(string assetName, string path, string extension)
+        {
+            if (!File.Exists(path + extension))
+            {
+                throw new ContentLoadException("Error loading \"" + assetName + "\". File not found: " + path + extension);
+            }
+            return path + extension;
+        }
+
+        /// <summary>
+        /// Model XML: Bone elements in order (Name, Parent index or -1, Translation "x y z", Rotation "yaw pitch roll"
+        /// in degrees), Mesh elements (Name, Bone index) and, for a skinned model, Clip elements read by ContentReaders.
+        /// </summary>
+        private static Model ReadModel(XElement root)
+        {
+            List<ModelBone> bones = new List<ModelBone>();
+            List<string> names = new List<string>();
+            List<int> parents = new List<int>();
+            List<Matrix> bindPose = new List<Matrix>();
+            foreach (XElement element in root.Elements("Bone"))
+            {
+                string name = (string)element.Attribute("Name");
+                int parent = (int?)element.Attribute("Parent") ?? -1;
+                Vector3 rotation = Triple(element.Attribute("Rotation"));
+                Matrix transform = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(rotation.X), MathHelper.ToRadians(rotation.Y),
+                    MathHelper.ToRadians(rotation.Z)) * Matrix.CreateTranslation(Triple(element.Attribute("Translation")));
+                bones.Add(new ModelBone(bones.Count, name, parent < 0 ? null : bones[parent], transform));
+                names.Add(name);
+                parents.Add(parent);
+                bindPose.Add(transform);
+            }
+            object skinning = ContentReaders.ReadSkinningData(root, names, parents, bindPose);
+            List<ModelMesh> meshes = root.Elements("Mesh").Select(m => new ModelMesh((string)m.Attribute("Name"),
+                bones[(int?)m.Attribute("Bone") ?? 0], skinning == null ? new BasicEffect() : new Effect())).ToList();
+            Model model = new Model(bones, meshes);
+            model.Tag = skinning;
+            return model;
+        }
+
+        private static Vector3 Triple(XAttribute attribute)
+        {
+            if (attribute == null)
+            {
+                return Vector3.Zero;
+            }
+            float[] v = attribute.Value.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)
+                .Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+            return new Vector3(v[0], v[1], v[2]);
+        }
+
+        /// <summary>Drops every cached asset, disposing those that can be.</summary>
+        public virtual void Unload()
+        {
+            lock (loaded)
+            {
+                foreach (IDisposable asset in loaded.Values.OfType<IDisposable>())
+                {
+                    asset.Dispose();
+                }
+                loaded.Clear();
+            }
+        }
+    }
+}

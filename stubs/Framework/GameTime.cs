@@ -1,0 +1,42 @@
+// Stand-in for XNA 3.1 GameTime and PlayerIndex (Microsoft.Xna.Framework). Complete for 3.1.
+using System;
+
+namespace Microsoft.Xna.Framework
+{
+    /// <summary>Which of the four controllers; the values 0..3 index per-player arrays.</summary>
+    public enum PlayerIndex
+    {
+        One = 0,
+        Two = 1,
+        Three = 2,
+        Four = 3
+    }
+
+    /// <summary>Game-clock and real-clock times of one Update or Draw call.</summary>
+    public class GameTime
+    {
+        public GameTime()
+        {
+        }
+
+        public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime)
+            : this(totalRealTime, elapsedRealTime, totalGameTime, elapsedGameTime, false)
+        {
+        }
+
+        public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime, bool isRunningSlowly)
+        {
+            TotalRealTime = totalRealTime;
+            ElapsedRealTime = elapsedRealTime;
+            TotalGameTime = totalGameTime;
+            ElapsedGameTime = elapsedGameTime;
+            IsRunningSlowly = isRunningSlowly;
+        }
+
+        public TimeSpan ElapsedGameTime { get; internal set; }
+        public TimeSpan TotalGameTime { get; internal set; }
+        public TimeSpan ElapsedRealTime { get; internal set; }
+        public TimeSpan TotalRealTime { get; internal set; }
+        public bool IsRunningSlowly { get; internal set; }
+    }
+}

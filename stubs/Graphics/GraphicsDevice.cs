@@ -1,0 +1,170 @@
+// Stand-in for XNA 3.1 GraphicsDevice, Viewport, PresentationParameters, RenderState and their enums
+// (Microsoft.Xna.Framework.Graphics). The device is a System.Drawing renderer: the back buffer and each render
+// target are 32bpp ARGB bitmaps; Clear and SetRenderTarget work on them. RenderState only stores what callers set
+// (no 3D pipeline exists). Leaves out vertex/index buffers, DrawPrimitives, samplers, depth buffers, resolve,
+// Present (Game shows the back buffer) and device events.
+using System;
+using System.Drawing;
+using GdiGraphics = System.Drawing.Graphics;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.Drawing.Text;
+
+namespace Microsoft.Xna.Framework.Graphics
+{
+    public enum SurfaceFormat { Color }
+    public enum MultiSampleType { None }
+    public enum FillMode { Point, WireFrame, Solid }
+    public enum Blend { Zero, One, SourceColor, InverseSourceColor, SourceAlpha, InverseSourceAlpha, DestinationAlpha, InverseDestinationAlpha, DestinationColor, InverseDestinationColor }
+
+    /// <summary>Render states as plain properties; the bitmap renderer reads none of them.</summary>
+    public class RenderState
+    {
+        internal RenderState()
+        {
+            FillMode = FillMode.Solid;
+            DepthBufferEnable = true;
+        }
+
+        public FillMode FillMode { get; set; }
+        public bool DepthBufferEnable { get; set; }
+        public bool AlphaBlendEnable { get; set; }
+        public bool AlphaTestEnable { get; set; }
+    }
+
+    /// <summary>Back-buffer description.</summary>
+    public class PresentationParameters
+    {
+        public int BackBufferWidth { get; set; }
+        public int BackBufferHeight { get; set; }
+        public SurfaceFormat BackBufferFormat { get; set; }
+        public MultiSampleType MultiSampleType { get; set; }
+        public int MultiSampleQuality { get; set; }
+    }
+
+    /// <summary>Area of the target drawn into, with the world-to-screen projection.</summary>
+    [Serializable]
+    public struct Viewport
+    {
+        public int X { get; set; }
+        public int Y { get; set; }
+        public int Width { get; set; }
+        public int Height { get; set; }
+        public float MinDepth { get; set; }
+        public float MaxDepth { get; set; }
+
+        public float AspectRatio { get { return Height == 0 ? 0f : (float)Width / Height; } }
+
+        /// <summary>The inner 80%, the part a television is sure to show.</summary>
+        public Rectangle TitleSafeArea
+        {
+            get { return new Rectangle(X + Width / 10, Y + Height / 10, Width * 8 / 10, Height * 8 / 10); }
+        }
+
+        /// <summary>Screen position (x, y in pixels, z as depth) of a point in object space.</summary>
+        public Vector3 Project(Vector3 source, Matrix projection, Matrix view, Matrix world)
+        {
+            Vector4 clip = Vector4.Transform(new Vector4(source, 1f), world * view * projection);
+            if (clip.W != 0f)
+            {
+                clip /= clip.W;
+            }
+            return new Vector3(
+                (clip.X + 1f) * 0.5f * Width + X,
+                (1f - clip.Y) * 0.5f * Height + Y,
+                clip.Z * (MaxDepth - MinDepth) + MinDepth);
+        }
+    }
+
+    /// <summary>The bitmap renderer: a back buffer, the current render target and its drawing surface.</summary>
+    public class GraphicsDevice : IDisposable
+    {
+        private RenderTarget2D renderTarget;
+        private GdiGraphics canvas;
+
+        internal GraphicsDevice(int width, int height)
+        {
+            PresentationParameters = new PresentationParameters();
+            RenderState = new RenderState();
+            Reset(width, height);
+        }
+
+        public PresentationParameters PresentationParameters { get; private set; }
+        public RenderState RenderState { get; private set; }
+        public Viewport Viewport { get; set; }
+
+        internal Bitmap BackBuffer { get; private set; }
+
+        /// <summary>Drawing surface of the current target (the back buffer or a render target).</summary>
+        internal GdiGraphics Canvas
+        {
+            get
+            {
+                if (canvas == null)
+                {
+                    canvas = GdiGraphics.FromImage(renderTarget == null ? BackBuffer : renderTarget.Bitmap);
+                    canvas.InterpolationMode = InterpolationMode.Bilinear;
+                    canvas.PixelOffsetMode = PixelOffsetMode.Half;
+                    canvas.TextRenderingHint = TextRenderingHint.AntiAlias;
+                }
+                return canvas;
+            }
+        }
+
+        internal void Reset(int width, int height)
+        {
+            ReleaseCanvas();
+            if (BackBuffer != null)
+            {
+                BackBuffer.Dispose();
+            }
+            BackBuffer = new Bitmap(width, height, PixelFormat.Format32bppArgb);
+            PresentationParameters.BackBufferWidth = width;
+            PresentationParameters.BackBufferHeight = height;
+            SetViewport(width, height);
+        }
+
+        private void SetViewport(int width, int height)
+        {
+            Viewport viewport = new Viewport();
+            viewport.Width = width;
+            viewport.Height = height;
+            viewport.MaxDepth = 1f;
+            Viewport = viewport;
+        }
+
+        private void ReleaseCanvas()
+        {
+            if (canvas != null)
+            {
+                canvas.Dispose();
+                canvas = null;
+            }
+        }
+
+        public void Clear(Color color)
+        {
+            Canvas.Clear(ToDrawing(color));
+        }
+
+        /// <summary>Draws into the given target from now on; null means the back buffer.</summary>
+        public void SetRenderTarget(int renderTargetIndex, RenderTarget2D renderTarget)
+        {
+            ReleaseCanvas();
+            this.renderTarget = renderTarget;
+            Bitmap target = renderTarget == null ? BackBuffer : renderTarget.Bitmap;
+            SetViewport(target.Width, target.Height);
+        }
+
+        internal static System.Drawing.Color ToDrawing(Color color)
+        {
+            return System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
+        }
+
+        public void Dispose()
+        {
+            ReleaseCanvas();
+            BackBuffer.Dispose();
+        }
+    }
+}

@@ -1,0 +1,248 @@
+// Stand-in for XNA 3.1 GamePad input (Microsoft.Xna.Framework.Input): Buttons, ButtonState, GamePad, GamePadState
+// and its parts. Pad One is the keyboard of the game window (A=Space, B=Backspace, X=X, Y=Y, Start=Enter,
+// Back=Escape, D-pad=arrows, shoulders=Q/E, left stick=W/A/S/D, right stick=I/J/K/L); the other pads are
+// disconnected. Test hooks: GamePad.SetState/ClearState. Leaves out Keyboard, Mouse, dead zones, capabilities,
+// PacketNumber and the triggers (the keyboard has none).
+using System;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using PadButtons = Microsoft.Xna.Framework.Input.Buttons;
+using WinKeys = System.Windows.Forms.Keys;
+
+namespace Microsoft.Xna.Framework.Input
+{
+    /// <summary>Pad buttons as flags, including the stick and trigger directions read as buttons.</summary>
+    [Flags]
+    public enum Buttons
+    {
+        DPadUp = 1,
+        DPadDown = 2,
+        DPadLeft = 4,
+        DPadRight = 8,
+        Start = 16,
+        Back = 32,
+        LeftStick = 64,
+        RightStick = 128,
+        LeftShoulder = 256,
+        RightShoulder = 512,
+        BigButton = 2048,
+        A = 4096,
+        B = 8192,
+        X = 16384,
+        Y = 32768,
+        LeftThumbstickLeft = 2097152,
+        RightTrigger = 4194304,
+        LeftTrigger = 8388608,
+        RightThumbstickUp = 16777216,
+        RightThumbstickDown = 33554432,
+        RightThumbstickRight = 67108864,
+        RightThumbstickLeft = 134217728,
+        LeftThumbstickUp = 268435456,
+        LeftThumbstickDown = 536870912,
+        LeftThumbstickRight = 1073741824
+    }
+
+    public enum ButtonState { Released, Pressed }
+
+    /// <summary>The face, shoulder, stick and menu buttons of a state.</summary>
+    public struct GamePadButtons
+    {
+        private readonly Buttons buttons;
+
+        public GamePadButtons(Buttons buttons) { this.buttons = buttons; }
+
+        private ButtonState Get(Buttons button) { return (buttons & button) != 0 ? ButtonState.Pressed : ButtonState.Released; }
+
+        public ButtonState A { get { return Get(Buttons.A); } }
+        public ButtonState B { get { return Get(Buttons.B); } }
+        public ButtonState X { get { return Get(Buttons.X); } }
+        public ButtonState Y { get { return Get(Buttons.Y); } }
+        public ButtonState Start { get { return Get(Buttons.Start); } }
+        public ButtonState Back { get { return Get(Buttons.Back); } }
+        public ButtonState LeftShoulder { get { return Get(Buttons.LeftShoulder); } }
+        public ButtonState RightShoulder { get { return Get(Buttons.RightShoulder); } }
+        public ButtonState LeftStick { get { return Get(Buttons.LeftStick); } }
+        public ButtonState RightStick { get { return Get(Buttons.RightStick); } }
+        public ButtonState BigButton { get { return Get(Buttons.BigButton); } }
+    }
+
+    /// <summary>The four directions of the D-pad.</summary>
+    public struct GamePadDPad
+    {
+        private readonly Buttons buttons;
+
+        internal GamePadDPad(Buttons buttons) { this.buttons = buttons; }
+
+        private ButtonState Get(Buttons button) { return (buttons & button) != 0 ? ButtonState.Pressed : ButtonState.Released; }
+
+        public ButtonState Up { get { return Get(Buttons.DPadUp); } }
+        public ButtonState Down { get { return Get(Buttons.DPadDown); } }
+        public ButtonState Left { get { return Get(Buttons.DPadLeft); } }
+        public ButtonState Right { get { return Get(Buttons.DPadRight); } }
+    }
+
+    /// <summary>Stick positions, -1..1 each way (Y up).</summary>
+    public struct GamePadThumbSticks
+    {
+        private readonly Vector2 left, right;
+
+        public GamePadThumbSticks(Vector2 leftThumbstick, Vector2 rightThumbstick) { left = leftThumbstick; right = rightThumbstick; }
+
+        public Vector2 Left { get { return left; } }
+        public Vector2 Right { get { return right; } }
+    }
+
+    /// <summary>Trigger positions, 0..1.</summary>
+    public struct GamePadTriggers
+    {
+        private readonly float left, right;
+
+        public GamePadTriggers(float leftTrigger, float rightTrigger) { left = leftTrigger; right = rightTrigger; }
+
+        public float Left { get { return left; } }
+        public float Right { get { return right; } }
+    }
+
+    /// <summary>One reading of a pad; the default value is a disconnected pad.</summary>
+    public struct GamePadState
+    {
+        private const float Threshold = 0.5f;
+        private readonly PadButtons buttons;
+        private readonly GamePadThumbSticks thumbSticks;
+        private readonly GamePadTriggers triggers;
+        private readonly bool isConnected;
+
+        /// <summary>A connected state with these sticks, triggers and pressed buttons.</summary>
+        public GamePadState(Vector2 leftThumbStick, Vector2 rightThumbStick, float leftTrigger, float rightTrigger, params PadButtons[] buttons)
+        {
+            PadButtons pressed = 0;
+            foreach (PadButtons button in buttons)
+            {
+                pressed |= button;
+            }
+            pressed |= Direction(leftThumbStick, PadButtons.LeftThumbstickLeft, PadButtons.LeftThumbstickRight, PadButtons.LeftThumbstickDown, PadButtons.LeftThumbstickUp);
+            pressed |= Direction(rightThumbStick, PadButtons.RightThumbstickLeft, PadButtons.RightThumbstickRight, PadButtons.RightThumbstickDown, PadButtons.RightThumbstickUp);
+            if (leftTrigger > Threshold)
+            {
+                pressed |= PadButtons.LeftTrigger;
+            }
+            if (rightTrigger > Threshold)
+            {
+                pressed |= PadButtons.RightTrigger;
+            }
+            this.buttons = pressed;
+            thumbSticks = new GamePadThumbSticks(leftThumbStick, rightThumbStick);
+            triggers = new GamePadTriggers(leftTrigger, rightTrigger);
+            isConnected = true;
+        }
+
+        private static PadButtons Direction(Vector2 stick, PadButtons left, PadButtons right, PadButtons down, PadButtons up)
+        {
+            PadButtons result = 0;
+            if (stick.X < -Threshold) result |= left;
+            if (stick.X > Threshold) result |= right;
+            if (stick.Y < -Threshold) result |= down;
+            if (stick.Y > Threshold) result |= up;
+            return result;
+        }
+
+        public bool IsConnected { get { return isConnected; } }
+        public GamePadButtons Buttons { get { return new GamePadButtons(buttons); } }
+        public GamePadDPad DPad { get { return new GamePadDPad(buttons); } }
+        public GamePadThumbSticks ThumbSticks { get { return thumbSticks; } }
+        public GamePadTriggers Triggers { get { return triggers; } }
+
+        public bool IsButtonDown(PadButtons button) { return (buttons & button) == button; }
+        public bool IsButtonUp(PadButtons button) { return (buttons & button) != button; }
+    }
+
+    /// <summary>Reads the pads: pad One from the game window's keyboard, or a state set by a test.</summary>
+    public static class GamePad
+    {
+        private static readonly HashSet<WinKeys> KeysDown = new HashSet<WinKeys>();
+        private static readonly GamePadState?[] Overrides = new GamePadState?[4];
+        private static readonly WinKeys[] ButtonKeys = { WinKeys.Space, WinKeys.Back, WinKeys.X, WinKeys.Y, WinKeys.Enter, WinKeys.Escape,
+            WinKeys.Up, WinKeys.Down, WinKeys.Left, WinKeys.Right, WinKeys.Q, WinKeys.E };
+        private static readonly Buttons[] KeyButtons = { Buttons.A, Buttons.B, Buttons.X, Buttons.Y, Buttons.Start, Buttons.Back,
+            Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight, Buttons.LeftShoulder, Buttons.RightShoulder };
+
+        public static GamePadState GetState(PlayerIndex playerIndex)
+        {
+            lock (KeysDown)
+            {
+                GamePadState? set = Overrides[(int)playerIndex];
+                if (set.HasValue)
+                {
+                    return set.Value;
+                }
+                if (playerIndex != PlayerIndex.One)
+                {
+                    return new GamePadState();
+                }
+                List<Buttons> pressed = new List<Buttons>();
+                for (int i = 0; i < ButtonKeys.Length; i++)
+                {
+                    if (KeysDown.Contains(ButtonKeys[i]))
+                    {
+                        pressed.Add(KeyButtons[i]);
+                    }
+                }
+                return new GamePadState(Stick(WinKeys.A, WinKeys.D, WinKeys.S, WinKeys.W), Stick(WinKeys.J, WinKeys.L, WinKeys.K, WinKeys.I),
+                    0f, 0f, pressed.ToArray());
+            }
+        }
+
+        private static Vector2 Stick(WinKeys left, WinKeys right, WinKeys down, WinKeys up)
+        {
+            return new Vector2((KeysDown.Contains(right) ? 1f : 0f) - (KeysDown.Contains(left) ? 1f : 0f),
+                (KeysDown.Contains(up) ? 1f : 0f) - (KeysDown.Contains(down) ? 1f : 0f));
+        }
+
+        /// <summary>No motors here; true when the pad is connected, as XNA reports.</summary>
+        public static bool SetVibration(PlayerIndex playerIndex, float leftMotor, float rightMotor)
+        {
+            return GetState(playerIndex).IsConnected;
+        }
+
+        /// <summary>Test hook: GetState returns this state for the pad until ClearState.</summary>
+        public static void SetState(PlayerIndex playerIndex, GamePadState state)
+        {
+            lock (KeysDown)
+            {
+                Overrides[(int)playerIndex] = state;
+            }
+        }
+
+        /// <summary>Test hook: hands the pad back to the keyboard (pad One) or to disconnected.</summary>
+        public static void ClearState(PlayerIndex playerIndex)
+        {
+            lock (KeysDown)
+            {
+                Overrides[(int)playerIndex] = null;
+            }
+        }
+
+        internal static void KeyChanged(WinKeys key, bool down)
+        {
+            lock (KeysDown)
+            {
+                if (down)
+                {
+                    KeysDown.Add(key);
+                }
+                else
+                {
+                    KeysDown.Remove(key);
+                }
+            }
+        }
+
+        internal static void ReleaseKeys()
+        {
+            lock (KeysDown)
+            {
+                KeysDown.Clear();
+            }
+        }
+    }
+}
