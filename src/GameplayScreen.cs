@@ -15,7 +15,6 @@ using System.IO;
 using System.Xml.Serialization;
 using System.Diagnostics;
 using Microsoft.Xna.Framework.Media;
-using AvatarCustomAnimation;
 #endregion
 
 namespace AC

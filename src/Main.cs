@@ -11,8 +11,6 @@ using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Net;
 using LGSE;
 using LGSE.Components;
-using LGSE.DrawList;
-using LGSE.Model;
 using LGSE.Helpers;
 using System.IO;
 using System.Xml.Serialization;

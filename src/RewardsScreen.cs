@@ -29,7 +29,6 @@ namespace AC
 
             backMenuEntry.Selected += backMenuEntry_Selected;
             MenuEntries.Add(backMenuEntry);
-            OnCancel(GameHelper.ControllingPlayer.Value);
 		}
 		protected override void OnCancel(PlayerIndex playerIndex)
 		{

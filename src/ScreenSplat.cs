@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
+using LGSE.Helpers;
 
 namespace AC
 {
@@ -18,40 +19,8 @@ namespace AC
         private Vector2 pos = new Vector2();
         private byte alpha = 255;
         
-        class Fade
-        {
-            public float TransitionPosition;
-
-            /// <summary>
-            /// Advances the position by elapsed time divided by the duration. It returns false and
-            /// clamps to the range 0 to 1 once the end is reached. A zero duration jumps the whole
-            /// way in one step.
-            /// </summary>
-            public bool UpdateTransition(GameTime gameTime, TimeSpan time, int direction)
-            {
-                float transitionDelta;
-
-                if (time == TimeSpan.Zero)
-                    transitionDelta = 1;
-                else
-                    transitionDelta = (float)(gameTime.ElapsedGameTime.TotalMilliseconds / time.TotalMilliseconds);
-
-                TransitionPosition += transitionDelta * direction;
-
-                if (((direction < 0) && (TransitionPosition <= 0)) ||
-                    ((direction > 0) && (TransitionPosition >= 1)))
-                {
-                    TransitionPosition = MathHelper.Clamp(TransitionPosition, 0, 1);
-
-                    return false;
-                }
-
-                return true;
-            }
-        }
-
-        Fade zoomIn = new Fade();
-        Fade slideDown = new Fade();
+        FadeTimer zoomIn = new FadeTimer();
+        FadeTimer slideDown = new FadeTimer();
 
         public ScreenSplat()
         {

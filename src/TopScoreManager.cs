@@ -426,8 +426,8 @@ namespace AC
         }
 
         /// <summary>
-        /// Sorts ascending, so index i holds rank 100 - i: index 100 is 1st and index 0 is the
-        /// spare slot, ranked 100th.
+        /// Sorts ascending, so index i holds rank 101 - i: index 100 is 1st and index 0 is the
+        /// spare slot, ranked 101st.
         /// </summary>
         private void Sort()
         {
@@ -453,28 +453,28 @@ namespace AC
 
                     // Calculate suffix.
                     string suffix = "th";
-                    // The suffix depends on the last digit of the rank, with 11 and 12 taking
-                    // "th". For example, 22 gives "nd", 12 gives "th", and 13 gives "rd".
-                    int number = 100 - i;
+                    // The suffix depends on the last digit of the rank, with 11, 12 and 13 taking
+                    // "th". For example, 22 gives "nd", 12 gives "th", and 23 gives "rd".
+                    int number = 101 - i;
                     string numString = number.ToString();
                     if (number > 9)
                         number = Convert.ToInt16(numString.Remove(0, numString.Length - 1));
                     switch (number)
                     {
                         case 1:
-                            if (100 - i == 11)
+                            if (101 - i == 11)
                                 suffix = "th";
                             else
                                 suffix = "st";
                             break;
                         case 2:
-                            if (100 - i == 12)
+                            if (101 - i == 12)
                                 suffix = "th";
                             else
                                 suffix = "nd";
                             break;
                         case 3:
-                            suffix = "rd";
+                            suffix = (101 - i == 13) ? "th" : "rd";
                             break;
                         case 4: 
                         case 5:

@@ -32,7 +32,6 @@ namespace AC
         public TopScoresScreen()
             : base("Worlds Best")
         {
-            OnCancel((PlayerIndex)GameHelper.ControllingPlayer);
         }
 
         public override void LoadContent()

@@ -3,7 +3,7 @@
 // from <asset>.spritefont, SoundEffect and Song from <asset>.wav, Model from <asset>.xml (bones and meshes; the
 // skinning Tag through ContentReaders.ReadSkinningData), any other type from <asset>.xml through
 // ContentReaders.Read. Assets are cached by name until Unload. Leaves out ReadAsset/OpenStream overrides,
-// shared resources and Dispose.
+// ServiceProvider, shared resources and Dispose.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -32,11 +32,9 @@ namespace Microsoft.Xna.Framework.Content
 
         public ContentManager(IServiceProvider serviceProvider, string rootDirectory)
         {
-            ServiceProvider = serviceProvider;
             RootDirectory = rootDirectory;
         }
 
-        public IServiceProvider ServiceProvider { get; private set; }
         public string RootDirectory { get; set; }
 
         /// <summary>The asset, read on first use and cached by name; ContentLoadException if its file is missing.</summary>
@@ -124,7 +122,7 @@ namespace Microsoft.Xna.Framework.Content
         {
             if (attribute == null)
             {
-                return Vector3.Zero;
+                return new Vector3();
             }
             float[] v = attribute.Value.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)
                 .Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();

@@ -1,17 +1,9 @@
-// Stand-in for XNA 3.1 BoundingBox, BoundingSphere and ContainmentType (Microsoft.Xna.Framework).
-// Real tests for boxes, spheres and points; leaves out frustums, rays, planes, corners and merging.
+// Stand-in for XNA 3.1 BoundingBox and BoundingSphere (Microsoft.Xna.Framework). Real intersection tests and
+// sphere transform; leaves out Contains, frustums, rays, planes, corners and merging.
 using System;
 
 namespace Microsoft.Xna.Framework
 {
-    /// <summary>How one volume holds another.</summary>
-    public enum ContainmentType
-    {
-        Disjoint,
-        Contains,
-        Intersects
-    }
-
     /// <summary>Axis-aligned box between Min and Max.</summary>
     [Serializable]
     public struct BoundingBox
@@ -21,23 +13,12 @@ namespace Microsoft.Xna.Framework
 
         public BoundingBox(Vector3 min, Vector3 max) { Min = min; Max = max; }
 
-        public bool Intersects(BoundingBox box)
-        {
-            return Min.X <= box.Max.X && Max.X >= box.Min.X && Min.Y <= box.Max.Y && Max.Y >= box.Min.Y
-                && Min.Z <= box.Max.Z && Max.Z >= box.Min.Z;
-        }
-
         public bool Intersects(BoundingSphere sphere)
         {
-            Vector3 closest = Vector3.Min(Vector3.Max(sphere.Center, Min), Max);
-            return Vector3.DistanceSquared(closest, sphere.Center) <= sphere.Radius * sphere.Radius;
-        }
-
-        public ContainmentType Contains(Vector3 point)
-        {
-            bool inside = point.X >= Min.X && point.X <= Max.X && point.Y >= Min.Y && point.Y <= Max.Y
-                && point.Z >= Min.Z && point.Z <= Max.Z;
-            return inside ? ContainmentType.Contains : ContainmentType.Disjoint;
+            float x = Math.Max(Min.X, Math.Min(sphere.Center.X, Max.X)) - sphere.Center.X;
+            float y = Math.Max(Min.Y, Math.Min(sphere.Center.Y, Max.Y)) - sphere.Center.Y;
+            float z = Math.Max(Min.Z, Math.Min(sphere.Center.Z, Max.Z)) - sphere.Center.Z;
+            return x * x + y * y + z * z <= sphere.Radius * sphere.Radius;
         }
     }
 
@@ -53,15 +34,11 @@ namespace Microsoft.Xna.Framework
         public bool Intersects(BoundingSphere sphere)
         {
             float reach = Radius + sphere.Radius;
-            return Vector3.DistanceSquared(Center, sphere.Center) <= reach * reach;
+            Vector3 d = Center - sphere.Center;
+            return Vector3.Dot(d, d) <= reach * reach;
         }
 
         public bool Intersects(BoundingBox box) { return box.Intersects(this); }
-
-        public ContainmentType Contains(Vector3 point)
-        {
-            return Vector3.DistanceSquared(Center, point) <= Radius * Radius ? ContainmentType.Contains : ContainmentType.Disjoint;
-        }
 
         /// <summary>Moves the centre by the matrix and grows the radius by its largest axis scale.</summary>
         public BoundingSphere Transform(Matrix matrix)

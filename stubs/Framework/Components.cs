@@ -1,8 +1,8 @@
 // Stand-in for XNA 3.1 IGameComponent, GameComponent, DrawableGameComponent, GameComponentCollection and
-// GameServiceContainer (Microsoft.Xna.Framework). Leaves out IUpdateable/IDrawable, the changed/added events
-// and the Disposed events; the collection is a thread-safe list rather than a Collection<T>.
+// GameServiceContainer (Microsoft.Xna.Framework). Leaves out IUpdateable/IDrawable, the changed/added events,
+// the Disposed events and RemoveService; the collection is a thread-safe list with only Add (no Remove, Count,
+// indexer or enumeration: nothing uses them).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -87,7 +87,7 @@ namespace Microsoft.Xna.Framework
     }
 
     /// <summary>The game's components; safe to add to from a loading thread.</summary>
-    public sealed class GameComponentCollection : IEnumerable<IGameComponent>
+    public sealed class GameComponentCollection
     {
         private readonly List<IGameComponent> items = new List<IGameComponent>();
         private readonly Action<IGameComponent> added;
@@ -96,9 +96,6 @@ namespace Microsoft.Xna.Framework
         {
             this.added = added;
         }
-
-        public int Count { get { lock (items) { return items.Count; } } }
-        public IGameComponent this[int index] { get { lock (items) { return items[index]; } } }
 
         public void Add(IGameComponent item)
         {
@@ -109,15 +106,7 @@ namespace Microsoft.Xna.Framework
             added(item);
         }
 
-        public bool Remove(IGameComponent item)
-        {
-            lock (items)
-            {
-                return items.Remove(item);
-            }
-        }
-
-        /// <summary>A copy of the list, so callers may add or remove while walking it.</summary>
+        /// <summary>A copy of the list, so components may be added while Game walks it.</summary>
         internal List<IGameComponent> Snapshot()
         {
             lock (items)
@@ -125,9 +114,6 @@ namespace Microsoft.Xna.Framework
                 return new List<IGameComponent>(items);
             }
         }
-
-        public IEnumerator<IGameComponent> GetEnumerator() { return Snapshot().GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
     /// <summary>Services by type (Game.Services).</summary>
@@ -150,14 +136,6 @@ namespace Microsoft.Xna.Framework
                 object provider;
                 services.TryGetValue(type, out provider);
                 return provider;
-            }
-        }
-
-        public void RemoveService(Type type)
-        {
-            lock (services)
-            {
-                services.Remove(type);
             }
         }
     }

@@ -148,7 +148,7 @@ namespace Microsoft.Xna.Framework
                     {
                         pending -= Step;
                         steps++;
-                        Tick(now, pending >= Step);
+                        Tick(now);
                     }
                     if (pending >= Step)
                     {
@@ -171,7 +171,7 @@ namespace Microsoft.Xna.Framework
         public void RunOneFrame()
         {
             EnsureStarted();
-            Tick(totalRealTime + Step, false);
+            Tick(totalRealTime + Step);
             Draw(lastTime);
         }
 
@@ -194,11 +194,11 @@ namespace Microsoft.Xna.Framework
             }
         }
 
-        private void Tick(TimeSpan realNow, bool runningSlowly)
+        private void Tick(TimeSpan realNow)
         {
             Guide.Pump();
             totalGameTime += Step;
-            lastTime = new GameTime(realNow, realNow - totalRealTime, totalGameTime, Step, runningSlowly);
+            lastTime = new GameTime(realNow, realNow - totalRealTime, totalGameTime, Step);
             totalRealTime = realNow;
             Update(lastTime);
         }

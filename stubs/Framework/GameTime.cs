@@ -1,4 +1,4 @@
-// Stand-in for XNA 3.1 GameTime and PlayerIndex (Microsoft.Xna.Framework). Complete for 3.1.
+// Stand-in for XNA 3.1 GameTime and PlayerIndex (Microsoft.Xna.Framework). Leaves out IsRunningSlowly.
 using System;
 
 namespace Microsoft.Xna.Framework
@@ -20,23 +20,16 @@ namespace Microsoft.Xna.Framework
         }
 
         public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime)
-            : this(totalRealTime, elapsedRealTime, totalGameTime, elapsedGameTime, false)
-        {
-        }
-
-        public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime, bool isRunningSlowly)
         {
             TotalRealTime = totalRealTime;
             ElapsedRealTime = elapsedRealTime;
             TotalGameTime = totalGameTime;
             ElapsedGameTime = elapsedGameTime;
-            IsRunningSlowly = isRunningSlowly;
         }
 
-        public TimeSpan ElapsedGameTime { get; internal set; }
-        public TimeSpan TotalGameTime { get; internal set; }
-        public TimeSpan ElapsedRealTime { get; internal set; }
-        public TimeSpan TotalRealTime { get; internal set; }
-        public bool IsRunningSlowly { get; internal set; }
+        public TimeSpan ElapsedGameTime { get; private set; }
+        public TimeSpan TotalGameTime { get; private set; }
+        public TimeSpan ElapsedRealTime { get; private set; }
+        public TimeSpan TotalRealTime { get; private set; }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for XNA 3.1 MathHelper (Microsoft.Xna.Framework). Leaves out Barycentric, CatmullRom, Hermite
-// and Distance.
+// Stand-in for XNA 3.1 MathHelper (Microsoft.Xna.Framework). Only the members the game and engine use: leaves out
+// Pi/TwoPi/PiOver2, Min/Max, WrapAngle, Barycentric, CatmullRom, Hermite and Distance.
 using System;
 
 namespace Microsoft.Xna.Framework
@@ -7,17 +7,12 @@ namespace Microsoft.Xna.Framework
     /// <summary>Common float helpers and constants.</summary>
     public static class MathHelper
     {
-        public const float Pi = (float)Math.PI;
-        public const float TwoPi = (float)(Math.PI * 2.0);
-        public const float PiOver2 = (float)(Math.PI / 2.0);
         public const float PiOver4 = (float)(Math.PI / 4.0);
 
-        public static float ToRadians(float degrees) { return degrees * (Pi / 180f); }
-        public static float ToDegrees(float radians) { return radians * (180f / Pi); }
+        public static float ToRadians(float degrees) { return degrees * (float)(Math.PI / 180.0); }
+        public static float ToDegrees(float radians) { return radians * (float)(180.0 / Math.PI); }
         public static float Lerp(float value1, float value2, float amount) { return value1 + (value2 - value1) * amount; }
         public static float Clamp(float value, float min, float max) { return value > max ? max : (value < min ? min : value); }
-        public static float Min(float value1, float value2) { return Math.Min(value1, value2); }
-        public static float Max(float value1, float value2) { return Math.Max(value1, value2); }
 
         /// <summary>Cubic ease between two values; amount is clamped to 0..1.</summary>
         public static float SmoothStep(float value1, float value2, float amount)
@@ -26,19 +21,5 @@ namespace Microsoft.Xna.Framework
             return Lerp(value1, value2, t * t * (3f - 2f * t));
         }
 
-        /// <summary>Brings an angle into the range -Pi..Pi.</summary>
-        public static float WrapAngle(float angle)
-        {
-            angle = (float)Math.IEEERemainder(angle, TwoPi);
-            if (angle <= -Pi)
-            {
-                angle += TwoPi;
-            }
-            else if (angle > Pi)
-            {
-                angle -= TwoPi;
-            }
-            return angle;
-        }
     }
 }

@@ -150,6 +150,11 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
     }
 
+    /// <summary>Thrown when a gamer lacks a privilege (such as LIVE play); nothing throws it here.</summary>
+    public class GamerPrivilegeException : Exception
+    {
+    }
+
     /// <summary>Keeps gamer services running; here it only remembers the game (for the graphics device).</summary>
     public class GamerServicesComponent : GameComponent
     {

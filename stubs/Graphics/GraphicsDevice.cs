@@ -1,8 +1,8 @@
-// Stand-in for XNA 3.1 GraphicsDevice, Viewport, PresentationParameters, RenderState and their enums
+// Stand-in for XNA 3.1 GraphicsDevice, Viewport, PresentationParameters, RenderState and the enums in use
 // (Microsoft.Xna.Framework.Graphics). The device is a System.Drawing renderer: the back buffer and each render
 // target are 32bpp ARGB bitmaps; Clear and SetRenderTarget work on them. RenderState only stores what callers set
 // (no 3D pipeline exists). Leaves out vertex/index buffers, DrawPrimitives, samplers, depth buffers, resolve,
-// Present (Game shows the back buffer) and device events.
+// Present (Game shows the back buffer), device events, Viewport.AspectRatio/TitleSafeArea/Unproject.
 using System;
 using System.Drawing;
 using GdiGraphics = System.Drawing.Graphics;
@@ -14,8 +14,8 @@ namespace Microsoft.Xna.Framework.Graphics
 {
     public enum SurfaceFormat { Color }
     public enum MultiSampleType { None }
-    public enum FillMode { Point, WireFrame, Solid }
-    public enum Blend { Zero, One, SourceColor, InverseSourceColor, SourceAlpha, InverseSourceAlpha, DestinationAlpha, InverseDestinationAlpha, DestinationColor, InverseDestinationColor }
+    public enum FillMode { WireFrame, Solid }
+    public enum Blend { One, SourceAlpha, InverseSourceAlpha }
 
     /// <summary>Render states as plain properties; the bitmap renderer reads none of them.</summary>
     public class RenderState
@@ -37,7 +37,6 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         public int BackBufferWidth { get; set; }
         public int BackBufferHeight { get; set; }
-        public SurfaceFormat BackBufferFormat { get; set; }
         public MultiSampleType MultiSampleType { get; set; }
         public int MultiSampleQuality { get; set; }
     }
@@ -52,14 +51,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public int Height { get; set; }
         public float MinDepth { get; set; }
         public float MaxDepth { get; set; }
-
-        public float AspectRatio { get { return Height == 0 ? 0f : (float)Width / Height; } }
-
-        /// <summary>The inner 80%, the part a television is sure to show.</summary>
-        public Rectangle TitleSafeArea
-        {
-            get { return new Rectangle(X + Width / 10, Y + Height / 10, Width * 8 / 10, Height * 8 / 10); }
-        }
 
         /// <summary>Screen position (x, y in pixels, z as depth) of a point in object space.</summary>
         public Vector3 Project(Vector3 source, Matrix projection, Matrix view, Matrix world)

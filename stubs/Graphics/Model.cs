@@ -1,8 +1,8 @@
 // Stand-in for XNA 3.1 Model, ModelBone, ModelMesh, their collections, Effect, EffectParameter and BasicEffect
 // (Microsoft.Xna.Framework.Graphics). The bone hierarchy and transforms are real (CopyAbsoluteBoneTransformsTo
 // computes); the meshes have no geometry and DRAW NOTHING, and the effects take and ignore the values set on them
-// (any parameter name exists). Leaves out mesh parts, vertex/index buffers, bounding spheres, techniques/passes,
-// lights and Effect cloning.
+// (any parameter name exists). Leaves out Model.Root, lookups by name, mesh parts, vertex/index buffers, bounding
+// spheres, techniques/passes, lights and Effect cloning.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -32,16 +32,12 @@ namespace Microsoft.Xna.Framework.Graphics
     public sealed class ModelBoneCollection : ReadOnlyCollection<ModelBone>
     {
         internal ModelBoneCollection(IList<ModelBone> bones) : base(bones) { }
-
-        public ModelBone this[string boneName] { get { return this.First(b => b.Name == boneName); } }
     }
 
     /// <summary>The meshes of a model.</summary>
     public sealed class ModelMeshCollection : ReadOnlyCollection<ModelMesh>
     {
         internal ModelMeshCollection(IList<ModelMesh> meshes) : base(meshes) { }
-
-        public ModelMesh this[string meshName] { get { return this.First(m => m.Name == meshName); } }
     }
 
     /// <summary>The effects of a mesh.</summary>
@@ -76,12 +72,10 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             Bones = new ModelBoneCollection(bones);
             Meshes = new ModelMeshCollection(meshes);
-            Root = bones[0];
         }
 
         public ModelBoneCollection Bones { get; private set; }
         public ModelMeshCollection Meshes { get; private set; }
-        public ModelBone Root { get; private set; }
         public object Tag { get; set; }
 
         /// <summary>Each bone's transform relative to the model: its own transform times its parent's.</summary>
@@ -103,15 +97,8 @@ namespace Microsoft.Xna.Framework.Graphics
         {
         }
 
-        public void SetValue(bool value) { }
-        public void SetValue(int value) { }
-        public void SetValue(float value) { }
-        public void SetValue(Vector2 value) { }
-        public void SetValue(Vector3 value) { }
-        public void SetValue(Vector4 value) { }
         public void SetValue(Matrix value) { }
         public void SetValue(Matrix[] value) { }
-        public void SetValue(Texture value) { }
     }
 
     /// <summary>Parameters by name; a name not yet used is created (there is no shader to declare them).</summary>
@@ -160,11 +147,5 @@ namespace Microsoft.Xna.Framework.Graphics
         public Matrix View { get; set; }
         public Matrix Projection { get; set; }
         public bool PreferPerPixelLighting { get; set; }
-        public bool LightingEnabled { get; set; }
-
-        public void EnableDefaultLighting()
-        {
-            LightingEnabled = true;
-        }
     }
 }

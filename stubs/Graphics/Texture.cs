@@ -1,8 +1,8 @@
-// Stand-in for XNA 3.1 Texture, Texture2D and RenderTarget2D (Microsoft.Xna.Framework.Graphics).
+// Stand-in for XNA 3.1 Texture2D and RenderTarget2D (Microsoft.Xna.Framework.Graphics).
 // A Texture2D is a 32bpp ARGB System.Drawing bitmap (loaded from PNG by the ContentManager); a render target
 // is a bitmap the device can draw into, and GetTexture hands out a texture over the same bitmap.
-// Leaves out mip levels, surface formats other than Color, GetData/SetData of rectangles or levels, FromFile,
-// Save and ResolveTexture2D.
+// Leaves out the Texture base class, mip levels and usages, surface formats other than Color, GetData, SetData of
+// rectangles or levels, FromFile, Save, ResolveTexture2D and the render target's size and Dispose.
 using System;
 using System.Drawing;
 using GdiGraphics = System.Drawing.Graphics;
@@ -11,16 +11,8 @@ using System.Runtime.InteropServices;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
-    public enum TextureUsage { None }
-
-    /// <summary>Base of the textures.</summary>
-    public abstract class Texture : IDisposable
-    {
-        public abstract void Dispose();
-    }
-
     /// <summary>2D image backed by a 32bpp ARGB bitmap.</summary>
-    public class Texture2D : Texture
+    public class Texture2D : IDisposable
     {
         internal Texture2D(Bitmap bitmap)
         {
@@ -28,11 +20,6 @@ namespace Microsoft.Xna.Framework.Graphics
         }
 
         public Texture2D(GraphicsDevice graphicsDevice, int width, int height)
-            : this(new Bitmap(width, height, PixelFormat.Format32bppArgb))
-        {
-        }
-
-        public Texture2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, TextureUsage usage, SurfaceFormat format)
             : this(new Bitmap(width, height, PixelFormat.Format32bppArgb))
         {
         }
@@ -55,21 +42,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public int Width { get { return Bitmap.Width; } }
         public int Height { get { return Bitmap.Height; } }
 
-        /// <summary>Copies the texels out, row by row; only Color elements are supported.</summary>
-        public void GetData<T>(T[] data) where T : struct
-        {
-            Color[] colors = (Color[])(object)data;
-            int[] argb = new int[Width * Height];
-            BitmapData bits = Bitmap.LockBits(new System.Drawing.Rectangle(0, 0, Width, Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
-            Marshal.Copy(bits.Scan0, argb, 0, argb.Length);
-            Bitmap.UnlockBits(bits);
-            for (int i = 0; i < argb.Length; i++)
-            {
-                int c = argb[i];
-                colors[i] = new Color((byte)(c >> 16), (byte)(c >> 8), (byte)c, (byte)(c >> 24));
-            }
-        }
-
         /// <summary>Replaces the texels, row by row; only Color elements are supported.</summary>
         public void SetData<T>(T[] data) where T : struct
         {
@@ -84,14 +56,14 @@ namespace Microsoft.Xna.Framework.Graphics
             Bitmap.UnlockBits(bits);
         }
 
-        public override void Dispose()
+        public void Dispose()
         {
             Bitmap.Dispose();
         }
     }
 
     /// <summary>Off-screen bitmap the device can draw into (3.1 form: GetTexture gives its contents).</summary>
-    public class RenderTarget2D : IDisposable
+    public class RenderTarget2D
     {
         private readonly Texture2D texture;
 
@@ -102,17 +74,10 @@ namespace Microsoft.Xna.Framework.Graphics
         }
 
         internal Bitmap Bitmap { get { return texture.Bitmap; } }
-        public int Width { get { return texture.Width; } }
-        public int Height { get { return texture.Height; } }
 
         public Texture2D GetTexture()
         {
             return texture;
-        }
-
-        public void Dispose()
-        {
-            texture.Dispose();
         }
     }
 }

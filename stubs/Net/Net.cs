@@ -199,6 +199,11 @@ namespace Microsoft.Xna.Framework.Net
         }
     }
 
+    /// <summary>Thrown when a session cannot be found, created or joined; nothing throws it here.</summary>
+    public class NetworkException : Exception
+    {
+    }
+
     /// <summary>Reads a received packet (BinaryReader over a memory stream).</summary>
     public class PacketReader : BinaryReader
     {
