@@ -3,7 +3,7 @@
 // from <asset>.spritefont, SoundEffect and Song from <asset>.wav, Model from <asset>.xml (bones and meshes; the
 // skinning Tag through ContentReaders.ReadSkinningData), any other type from <asset>.xml through
 // ContentReaders.Read. Assets are cached by name until Unload. Leaves out ReadAsset/OpenStream overrides,
-// ServiceProvider, shared resources and Dispose.
+// the one-argument constructor, ServiceProvider, shared resources and Dispose.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -20,15 +20,12 @@ namespace Microsoft.Xna.Framework.Content
     public class ContentLoadException : Exception
     {
         public ContentLoadException(string message) : base(message) { }
-        public ContentLoadException(string message, Exception innerException) : base(message, innerException) { }
     }
 
     /// <summary>Loads and caches the game's assets from RootDirectory.</summary>
     public class ContentManager
     {
         private readonly Dictionary<string, object> loaded = new Dictionary<string, object>();
-
-        public ContentManager(IServiceProvider serviceProvider) : this(serviceProvider, string.Empty) { }
 
         public ContentManager(IServiceProvider serviceProvider, string rootDirectory)
         {
@@ -90,7 +87,7 @@ namespace Microsoft.Xna.Framework.Content
 
         /// <summary>
         /// Model XML: Bone elements in order (Name, Parent index or -1, Translation "x y z", Rotation "yaw pitch roll"
-        /// in degrees), Mesh elements (Name, Bone index) and, for a skinned model, Clip elements read by ContentReaders.
+        /// in degrees), Mesh elements (Bone index) and, for a skinned model, Clip elements read by ContentReaders.
         /// </summary>
         private static Model ReadModel(XElement root)
         {
@@ -105,14 +102,14 @@ namespace Microsoft.Xna.Framework.Content
                 Vector3 rotation = Triple(element.Attribute("Rotation"));
                 Matrix transform = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(rotation.X), MathHelper.ToRadians(rotation.Y),
                     MathHelper.ToRadians(rotation.Z)) * Matrix.CreateTranslation(Triple(element.Attribute("Translation")));
-                bones.Add(new ModelBone(bones.Count, name, parent < 0 ? null : bones[parent], transform));
+                bones.Add(new ModelBone(bones.Count, parent < 0 ? null : bones[parent], transform));
                 names.Add(name);
                 parents.Add(parent);
                 bindPose.Add(transform);
             }
             object skinning = ContentReaders.ReadSkinningData(root, names, parents, bindPose);
-            List<ModelMesh> meshes = root.Elements("Mesh").Select(m => new ModelMesh((string)m.Attribute("Name"),
-                bones[(int?)m.Attribute("Bone") ?? 0], skinning == null ? new BasicEffect() : new Effect())).ToList();
+            List<ModelMesh> meshes = root.Elements("Mesh").Select(m => new ModelMesh(bones[(int?)m.Attribute("Bone") ?? 0],
+                skinning == null ? new BasicEffect() : new Effect())).ToList();
             Model model = new Model(bones, meshes);
             model.Tag = skinning;
             return model;

@@ -39,7 +39,7 @@ namespace Microsoft.Xna.Framework
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             Components = new GameComponentCollection(ComponentAdded);
             Services = new GameServiceContainer();
-            Content = new ContentManager(Services);
+            Content = new ContentManager(Services, string.Empty);
         }
 
         public GameComponentCollection Components { get; private set; }

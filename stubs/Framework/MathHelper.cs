@@ -20,6 +20,5 @@ namespace Microsoft.Xna.Framework
             float t = Clamp(amount, 0f, 1f);
             return Lerp(value1, value2, t * t * (3f - 2f * t));
         }
-
     }
 }

@@ -2,19 +2,27 @@
 // (Microsoft.Xna.Framework.Graphics). The device is a System.Drawing renderer: the back buffer and each render
 // target are 32bpp ARGB bitmaps; Clear and SetRenderTarget work on them. RenderState only stores what callers set
 // (no 3D pipeline exists). Leaves out vertex/index buffers, DrawPrimitives, samplers, depth buffers, resolve,
-// Present (Game shows the back buffer), device events, Viewport.AspectRatio/TitleSafeArea/Unproject.
+// Present (Game shows the back buffer), device events, Dispose, Viewport X/Y/MinDepth/MaxDepth/AspectRatio/
+// TitleSafeArea/Unproject.
 using System;
 using System.Drawing;
-using GdiGraphics = System.Drawing.Graphics;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Drawing.Text;
+using GdiGraphics = System.Drawing.Graphics;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
+    /// <summary>Pixel format of a surface (only 32-bit colour here).</summary>
     public enum SurfaceFormat { Color }
+
+    /// <summary>Multisampling of a surface (the bitmap renderer has none).</summary>
     public enum MultiSampleType { None }
+
+    /// <summary>How triangles are filled.</summary>
     public enum FillMode { WireFrame, Solid }
+
+    /// <summary>Blend factors (the values the particle settings use).</summary>
     public enum Blend { One, SourceAlpha, InverseSourceAlpha }
 
     /// <summary>Render states as plain properties; the bitmap renderer reads none of them.</summary>
@@ -41,16 +49,12 @@ namespace Microsoft.Xna.Framework.Graphics
         public int MultiSampleQuality { get; set; }
     }
 
-    /// <summary>Area of the target drawn into, with the world-to-screen projection.</summary>
+    /// <summary>Area of the target drawn into (always the whole target, depth 0..1), with the world-to-screen projection.</summary>
     [Serializable]
     public struct Viewport
     {
-        public int X { get; set; }
-        public int Y { get; set; }
         public int Width { get; set; }
         public int Height { get; set; }
-        public float MinDepth { get; set; }
-        public float MaxDepth { get; set; }
 
         /// <summary>Screen position (x, y in pixels, z as depth) of a point in object space.</summary>
         public Vector3 Project(Vector3 source, Matrix projection, Matrix view, Matrix world)
@@ -60,15 +64,12 @@ namespace Microsoft.Xna.Framework.Graphics
             {
                 clip /= clip.W;
             }
-            return new Vector3(
-                (clip.X + 1f) * 0.5f * Width + X,
-                (1f - clip.Y) * 0.5f * Height + Y,
-                clip.Z * (MaxDepth - MinDepth) + MinDepth);
+            return new Vector3((clip.X + 1f) * 0.5f * Width, (1f - clip.Y) * 0.5f * Height, clip.Z);
         }
     }
 
     /// <summary>The bitmap renderer: a back buffer, the current render target and its drawing surface.</summary>
-    public class GraphicsDevice : IDisposable
+    public class GraphicsDevice
     {
         private RenderTarget2D renderTarget;
         private GdiGraphics canvas;
@@ -120,7 +121,6 @@ namespace Microsoft.Xna.Framework.Graphics
             Viewport viewport = new Viewport();
             viewport.Width = width;
             viewport.Height = height;
-            viewport.MaxDepth = 1f;
             Viewport = viewport;
         }
 
@@ -142,6 +142,10 @@ namespace Microsoft.Xna.Framework.Graphics
         public void SetRenderTarget(int renderTargetIndex, RenderTarget2D renderTarget)
         {
             ReleaseCanvas();
+            if (this.renderTarget != null)
+            {
+                this.renderTarget.GetTexture().Changed();
+            }
             this.renderTarget = renderTarget;
             Bitmap target = renderTarget == null ? BackBuffer : renderTarget.Bitmap;
             SetViewport(target.Width, target.Height);
@@ -150,12 +154,6 @@ namespace Microsoft.Xna.Framework.Graphics
         internal static System.Drawing.Color ToDrawing(Color color)
         {
             return System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
-        }
-
-        public void Dispose()
-        {
-            ReleaseCanvas();
-            BackBuffer.Dispose();
         }
     }
 }

@@ -1,8 +1,8 @@
 // Stand-in for XNA 3.1 Model, ModelBone, ModelMesh, their collections, Effect, EffectParameter and BasicEffect
 // (Microsoft.Xna.Framework.Graphics). The bone hierarchy and transforms are real (CopyAbsoluteBoneTransformsTo
 // computes); the meshes have no geometry and DRAW NOTHING, and the effects take and ignore the values set on them
-// (any parameter name exists). Leaves out Model.Root, lookups by name, mesh parts, vertex/index buffers, bounding
-// spheres, techniques/passes, lights and Effect cloning.
+// (any parameter name exists). Leaves out Model.Root, names and lookups by name, mesh parts, vertex/index
+// buffers, bounding spheres, techniques/passes, lights and Effect cloning.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -13,16 +13,14 @@ namespace Microsoft.Xna.Framework.Graphics
     /// <summary>One node of a model's bone hierarchy.</summary>
     public sealed class ModelBone
     {
-        internal ModelBone(int index, string name, ModelBone parent, Matrix transform)
+        internal ModelBone(int index, ModelBone parent, Matrix transform)
         {
             Index = index;
-            Name = name;
             Parent = parent;
             Transform = transform;
         }
 
         public int Index { get; private set; }
-        public string Name { get; private set; }
         public ModelBone Parent { get; private set; }
         /// <summary>Transform relative to the parent bone.</summary>
         public Matrix Transform { get; set; }
@@ -49,14 +47,12 @@ namespace Microsoft.Xna.Framework.Graphics
     /// <summary>A mesh attached to a bone; it has no geometry and Draw draws nothing.</summary>
     public sealed class ModelMesh
     {
-        internal ModelMesh(string name, ModelBone parentBone, Effect effect)
+        internal ModelMesh(ModelBone parentBone, Effect effect)
         {
-            Name = name;
             ParentBone = parentBone;
             Effects = new ModelEffectCollection(new[] { effect });
         }
 
-        public string Name { get; private set; }
         public ModelBone ParentBone { get; private set; }
         public ModelEffectCollection Effects { get; private set; }
 

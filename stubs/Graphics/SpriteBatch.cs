@@ -1,17 +1,17 @@
 // Stand-in for XNA 3.1 SpriteBatch and SpriteEffects (Microsoft.Xna.Framework.Graphics), drawn at once with
 // System.Drawing into the device's current target (the same order Begin()'s deferred mode gives). Honours
-// position, destination and source rectangles, colour (alpha, and tint through a ColorMatrix), rotation, origin
-// and scale. Leaves out the Begin overloads with blend/sort/state modes or a transform (only Begin() is used),
+// position, destination and source rectangles, colour (alpha and tint, applied to a cached copy of the source),
+// rotation, origin and scale. Leaves out the Begin overloads with blend/sort/state modes or a transform (only Begin() is used),
 // flips, layer-depth sorting, Dispose and the GraphicsDevice property.
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using System.Drawing.Imaging;
 using System.Text;
 using GdiGraphics = System.Drawing.Graphics;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
+    /// <summary>Sprite flips (none are drawn here).</summary>
     public enum SpriteEffects { None }
 
     /// <summary>Draws textures and text in screen pixels.</summary>
@@ -61,7 +61,7 @@ namespace Microsoft.Xna.Framework.Graphics
             Rectangle source = sourceRectangle ?? new Rectangle(0, 0, texture.Width, texture.Height);
             GdiGraphics g = device.Canvas;
             GraphicsState saved = g.Save();
-            if (Place(g, position, rotation, origin, scaleX, scaleY))
+            if (source.Width > 0 && source.Height > 0 && Place(g, position, rotation, origin, scaleX, scaleY))
             {
                 PointF[] corners = { new PointF(0f, 0f), new PointF(source.Width, 0f), new PointF(0f, source.Height) };
                 // Mono's GDI+ ignores the world transform when drawing to corner points, so apply it here.
@@ -70,17 +70,13 @@ namespace Microsoft.Xna.Framework.Graphics
                     place.TransformPoints(corners);
                 }
                 g.ResetTransform();
-                using (ImageAttributes tint = new ImageAttributes())
+                if (color.R == 255 && color.G == 255 && color.B == 255 && color.A == 255)
                 {
-                    // Without this, filtering blends the sprite's edges with transparent black outside it.
-                    tint.SetWrapMode(WrapMode.TileFlipXY);
-                    ColorMatrix m = new ColorMatrix();
-                    m.Matrix00 = color.R / 255f;
-                    m.Matrix11 = color.G / 255f;
-                    m.Matrix22 = color.B / 255f;
-                    m.Matrix33 = color.A / 255f;
-                    tint.SetColorMatrix(m);
-                    g.DrawImage(texture.Bitmap, corners, new RectangleF(source.X, source.Y, source.Width, source.Height), GraphicsUnit.Pixel, tint);
+                    g.DrawImage(texture.Bitmap, corners, new RectangleF(source.X, source.Y, source.Width, source.Height), GraphicsUnit.Pixel);
+                }
+                else
+                {
+                    g.DrawImage(texture.Tinted(source, color), corners, new RectangleF(0f, 0f, source.Width, source.Height), GraphicsUnit.Pixel);
                 }
             }
             g.Restore(saved);

@@ -4,10 +4,10 @@
 // Leaves out Characters, DefaultCharacter and kerning data.
 using System;
 using System.Drawing;
-using GdiGraphics = System.Drawing.Graphics;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
+using GdiGraphics = System.Drawing.Graphics;
 
 namespace Microsoft.Xna.Framework.Graphics
 {

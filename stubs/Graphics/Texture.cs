@@ -5,9 +5,9 @@
 // rectangles or levels, FromFile, Save, ResolveTexture2D and the render target's size and Dispose.
 using System;
 using System.Drawing;
-using GdiGraphics = System.Drawing.Graphics;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
+using GdiGraphics = System.Drawing.Graphics;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
@@ -38,6 +38,11 @@ namespace Microsoft.Xna.Framework.Graphics
             }
         }
 
+        private Bitmap tinted;
+        private bool tintCurrent;
+        private int tintKey;
+        private Rectangle tintSource;
+
         internal Bitmap Bitmap { get; private set; }
         public int Width { get { return Bitmap.Width; } }
         public int Height { get { return Bitmap.Height; } }
@@ -54,11 +59,72 @@ namespace Microsoft.Xna.Framework.Graphics
             BitmapData bits = Bitmap.LockBits(new System.Drawing.Rectangle(0, 0, Width, Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
             Marshal.Copy(argb, 0, bits.Scan0, argb.Length);
             Bitmap.UnlockBits(bits);
+            Changed();
+        }
+
+        /// <summary>
+        /// The source rectangle with every channel multiplied by the colour (XNA's sprite tint), kept until a
+        /// different rectangle or colour is asked for or the texels change. Done here because GDI+ colour matrices
+        /// are very slow under Mono.
+        /// </summary>
+        internal Bitmap Tinted(Rectangle source, Color color)
+        {
+            int key = (color.A << 24) | (color.R << 16) | (color.G << 8) | color.B;
+            if (tintCurrent && key == tintKey && source.X == tintSource.X && source.Y == tintSource.Y
+                && source.Width == tintSource.Width && source.Height == tintSource.Height)
+            {
+                return tinted;
+            }
+            if (tinted == null || tinted.Width != source.Width || tinted.Height != source.Height)
+            {
+                if (tinted != null)
+                {
+                    tinted.Dispose();
+                }
+                tinted = new Bitmap(source.Width, source.Height, PixelFormat.Format32bppArgb);
+            }
+            byte[] a = Scale(color.A), r = Scale(color.R), g = Scale(color.G), b = Scale(color.B);
+            int[] argb = new int[source.Width * source.Height];
+            BitmapData bits = Bitmap.LockBits(new System.Drawing.Rectangle(source.X, source.Y, source.Width, source.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+            Marshal.Copy(bits.Scan0, argb, 0, argb.Length);
+            Bitmap.UnlockBits(bits);
+            for (int i = 0; i < argb.Length; i++)
+            {
+                int c = argb[i];
+                argb[i] = (a[(c >> 24) & 255] << 24) | (r[(c >> 16) & 255] << 16) | (g[(c >> 8) & 255] << 8) | b[c & 255];
+            }
+            bits = tinted.LockBits(new System.Drawing.Rectangle(0, 0, source.Width, source.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+            Marshal.Copy(argb, 0, bits.Scan0, argb.Length);
+            tinted.UnlockBits(bits);
+            tintKey = key;
+            tintSource = source;
+            tintCurrent = true;
+            return tinted;
+        }
+
+        /// <summary>Called when the texels change (SetData, or drawn into as a render target).</summary>
+        internal void Changed()
+        {
+            tintCurrent = false;
+        }
+
+        private static byte[] Scale(byte factor)
+        {
+            byte[] table = new byte[256];
+            for (int i = 0; i < 256; i++)
+            {
+                table[i] = (byte)(i * factor / 255);
+            }
+            return table;
         }
 
         public void Dispose()
         {
             Bitmap.Dispose();
+            if (tinted != null)
+            {
+                tinted.Dispose();
+            }
         }
     }
 

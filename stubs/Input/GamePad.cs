@@ -1,8 +1,9 @@
-// Stand-in for XNA 3.1 GamePad input (Microsoft.Xna.Framework.Input): Buttons, ButtonState, GamePad, GamePadState
-// and its parts. Pad One is the keyboard of the game window (A=Space, B=Backspace, X=X, Y=Y, Start=Enter,
+// Stand-in for XNA 3.1 GamePad input (Microsoft.Xna.Framework.Input): Buttons, GamePad, GamePadState and
+// GamePadThumbSticks. Pad One is the keyboard of the game window (A=Space, B=Backspace, X=X, Y=Y, Start=Enter,
 // Back=Escape, D-pad=arrows, shoulders=Q/E, left stick=W/A/S/D, right stick=I/J/K/L); the other pads are
 // disconnected. Test hooks: GamePad.SetState/ClearState. Leaves out Keyboard, Mouse, dead zones, capabilities,
-// PacketNumber and the triggers (the keyboard has none).
+// PacketNumber, IsButtonUp, ButtonState with GamePadButtons/DPad/Triggers, and the trigger, stick-click and
+// Guide buttons (nothing reads them; the keyboard has no triggers).
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
@@ -11,7 +12,7 @@ using WinKeys = System.Windows.Forms.Keys;
 
 namespace Microsoft.Xna.Framework.Input
 {
-    /// <summary>Pad buttons as flags, including the stick and trigger directions read as buttons.</summary>
+    /// <summary>Pad buttons as flags, including the stick directions read as buttons.</summary>
     [Flags]
     public enum Buttons
     {
@@ -21,18 +22,13 @@ namespace Microsoft.Xna.Framework.Input
         DPadRight = 8,
         Start = 16,
         Back = 32,
-        LeftStick = 64,
-        RightStick = 128,
         LeftShoulder = 256,
         RightShoulder = 512,
-        BigButton = 2048,
         A = 4096,
         B = 8192,
         X = 16384,
         Y = 32768,
         LeftThumbstickLeft = 2097152,
-        RightTrigger = 4194304,
-        LeftTrigger = 8388608,
         RightThumbstickUp = 16777216,
         RightThumbstickDown = 33554432,
         RightThumbstickRight = 67108864,
@@ -40,45 +36,6 @@ namespace Microsoft.Xna.Framework.Input
         LeftThumbstickUp = 268435456,
         LeftThumbstickDown = 536870912,
         LeftThumbstickRight = 1073741824
-    }
-
-    public enum ButtonState { Released, Pressed }
-
-    /// <summary>The face, shoulder, stick and menu buttons of a state.</summary>
-    public struct GamePadButtons
-    {
-        private readonly Buttons buttons;
-
-        public GamePadButtons(Buttons buttons) { this.buttons = buttons; }
-
-        private ButtonState Get(Buttons button) { return (buttons & button) != 0 ? ButtonState.Pressed : ButtonState.Released; }
-
-        public ButtonState A { get { return Get(Buttons.A); } }
-        public ButtonState B { get { return Get(Buttons.B); } }
-        public ButtonState X { get { return Get(Buttons.X); } }
-        public ButtonState Y { get { return Get(Buttons.Y); } }
-        public ButtonState Start { get { return Get(Buttons.Start); } }
-        public ButtonState Back { get { return Get(Buttons.Back); } }
-        public ButtonState LeftShoulder { get { return Get(Buttons.LeftShoulder); } }
-        public ButtonState RightShoulder { get { return Get(Buttons.RightShoulder); } }
-        public ButtonState LeftStick { get { return Get(Buttons.LeftStick); } }
-        public ButtonState RightStick { get { return Get(Buttons.RightStick); } }
-        public ButtonState BigButton { get { return Get(Buttons.BigButton); } }
-    }
-
-    /// <summary>The four directions of the D-pad.</summary>
-    public struct GamePadDPad
-    {
-        private readonly Buttons buttons;
-
-        internal GamePadDPad(Buttons buttons) { this.buttons = buttons; }
-
-        private ButtonState Get(Buttons button) { return (buttons & button) != 0 ? ButtonState.Pressed : ButtonState.Released; }
-
-        public ButtonState Up { get { return Get(Buttons.DPadUp); } }
-        public ButtonState Down { get { return Get(Buttons.DPadDown); } }
-        public ButtonState Left { get { return Get(Buttons.DPadLeft); } }
-        public ButtonState Right { get { return Get(Buttons.DPadRight); } }
     }
 
     /// <summary>Stick positions, -1..1 each way (Y up).</summary>
@@ -92,27 +49,15 @@ namespace Microsoft.Xna.Framework.Input
         public Vector2 Right { get { return right; } }
     }
 
-    /// <summary>Trigger positions, 0..1.</summary>
-    public struct GamePadTriggers
-    {
-        private readonly float left, right;
-
-        public GamePadTriggers(float leftTrigger, float rightTrigger) { left = leftTrigger; right = rightTrigger; }
-
-        public float Left { get { return left; } }
-        public float Right { get { return right; } }
-    }
-
     /// <summary>One reading of a pad; the default value is a disconnected pad.</summary>
     public struct GamePadState
     {
         private const float Threshold = 0.5f;
         private readonly PadButtons buttons;
         private readonly GamePadThumbSticks thumbSticks;
-        private readonly GamePadTriggers triggers;
         private readonly bool isConnected;
 
-        /// <summary>A connected state with these sticks, triggers and pressed buttons.</summary>
+        /// <summary>A connected state with these sticks and pressed buttons (the triggers are not kept).</summary>
         public GamePadState(Vector2 leftThumbStick, Vector2 rightThumbStick, float leftTrigger, float rightTrigger, params PadButtons[] buttons)
         {
             PadButtons pressed = 0;
@@ -122,17 +67,8 @@ namespace Microsoft.Xna.Framework.Input
             }
             pressed |= Direction(leftThumbStick, PadButtons.LeftThumbstickLeft, PadButtons.LeftThumbstickRight, PadButtons.LeftThumbstickDown, PadButtons.LeftThumbstickUp);
             pressed |= Direction(rightThumbStick, PadButtons.RightThumbstickLeft, PadButtons.RightThumbstickRight, PadButtons.RightThumbstickDown, PadButtons.RightThumbstickUp);
-            if (leftTrigger > Threshold)
-            {
-                pressed |= PadButtons.LeftTrigger;
-            }
-            if (rightTrigger > Threshold)
-            {
-                pressed |= PadButtons.RightTrigger;
-            }
             this.buttons = pressed;
             thumbSticks = new GamePadThumbSticks(leftThumbStick, rightThumbStick);
-            triggers = new GamePadTriggers(leftTrigger, rightTrigger);
             isConnected = true;
         }
 
@@ -147,13 +83,9 @@ namespace Microsoft.Xna.Framework.Input
         }
 
         public bool IsConnected { get { return isConnected; } }
-        public GamePadButtons Buttons { get { return new GamePadButtons(buttons); } }
-        public GamePadDPad DPad { get { return new GamePadDPad(buttons); } }
         public GamePadThumbSticks ThumbSticks { get { return thumbSticks; } }
-        public GamePadTriggers Triggers { get { return triggers; } }
 
         public bool IsButtonDown(PadButtons button) { return (buttons & button) == button; }
-        public bool IsButtonUp(PadButtons button) { return (buttons & button) != button; }
     }
 
     /// <summary>Reads the pads: pad One from the game window's keyboard, or a state set by a test.</summary>
