@@ -239,6 +239,8 @@ namespace Microsoft.Xna.Framework
             Text = System.Reflection.Assembly.GetEntryAssembly().GetName().Name;
             FormBorderStyle = FormBorderStyle.FixedSingle;
             MaximizeBox = false;
+            StartPosition = FormStartPosition.Manual;
+            Location = Point.Empty;
             ClientSize = new Size(device.PresentationParameters.BackBufferWidth, device.PresentationParameters.BackBufferHeight);
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.Opaque, true);
             KeyPreview = true;

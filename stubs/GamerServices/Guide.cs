@@ -37,6 +37,7 @@ namespace Microsoft.Xna.Framework.GamerServices
     {
         private static readonly object sync = new object();
         private static GuideResult current;
+        private static bool wasSignedIn;
 
         static Guide()
         {
@@ -103,14 +104,19 @@ namespace Microsoft.Xna.Framework.GamerServices
             }
         }
 
-        /// <summary>Called by Game at the start of each Update: closes what was opened on an earlier tick and runs its callback.</summary>
+        /// <summary>
+        /// Called by Game at the start of each Update: closes what was opened on an earlier tick and runs its callback.
+        /// A profile signs out through the Guide, so the Guide shows for the tick in which pad One's sign-out is seen.
+        /// </summary>
         internal static void Pump()
         {
             GuideResult done;
+            bool signedIn = Gamer.SignedInGamers[PlayerIndex.One] != null;
             lock (sync)
             {
                 done = current;
-                current = null;
+                current = wasSignedIn && !signedIn ? new GuideResult(null, null, null) : null;
+                wasSignedIn = signedIn;
             }
             if (done != null)
             {
