@@ -28,7 +28,7 @@ namespace AC
         public override void LoadContent(ContentManager content)
         {
             Radius = 5;
-            Frequency = 120;
+            Frequency = 140;
             model = content.Load<Model>("Animals/Crocodile_Mesh");
             skinningData = model.Tag as SkinningData;
 

@@ -58,8 +58,11 @@ namespace AC
                 // Both are centred on X 640; the bar shows Power / 25 of its width, from the left.
                 int width = (int)(flapBar.Width * Power / 25);
                 spriteBatch.Draw(flapBackground, new Vector2(640 - (flapBackground.Width / 2), 640 - (flapBackground.Height / 2)), Color.White);
-                spriteBatch.Draw(flapBar, new Vector2(640 - (flapBar.Width / 2), 640 - (flapBar.Height / 2)),
-                    new Rectangle(0, 0, width, flapBar.Height), Color.White);
+                if (width > 0)
+                {
+                    spriteBatch.Draw(flapBar, new Vector2(640 - (flapBar.Width / 2), 640 - (flapBar.Height / 2)),
+                        new Rectangle(0, 0, width, flapBar.Height), Color.White);
+                }
             }
         }
     }

@@ -27,7 +27,7 @@ namespace AC
         public override void LoadContent(ContentManager content)
         {
             Radius = 3;
-            Frequency = 340;
+            Frequency = 350;
             model = content.Load<Model>("Animals/MonkeyMesh");
             skinningData = model.Tag as SkinningData;
 
@@ -61,8 +61,9 @@ namespace AC
 
         public override void Update(GameTime gameTime)
         {
-            hitbox = recalculateBoundingBox(new Vector3(-0.6f, 0f, 0.6f), new Vector3(0.6f, 1.6f, -0.6f));
-            NoSpawnHere = recalculateBoundingBox(new Vector3(-1.5f, -0.2f, 1.5f), new Vector3(1.5f, 2.5f, -1.5f));
+            // The hitbox reaches well above the monkey: it leaps up at a player flying low.
+            hitbox = recalculateBoundingBox(new Vector3(-1f, 0f, 1f), new Vector3(1f, 3.5f, -1f));
+            NoSpawnHere = recalculateBoundingBox(new Vector3(-1.5f, -0.2f, 1.5f), new Vector3(1.5f, 3.5f, -1.5f));
             long ticks = (long)(animSpeed * gameTime.ElapsedGameTime.Ticks);
             TimeSpan elapsedTime = new TimeSpan(ticks);
 

@@ -28,7 +28,7 @@ namespace AC
         public override void LoadContent(ContentManager content)
         {
             Radius = 3;
-            Frequency = 200;
+            Frequency = 190;
             model = content.Load<Model>("Animals/Porcupine_Mesh");
             skinningData = model.Tag as SkinningData;
 

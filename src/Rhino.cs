@@ -28,7 +28,7 @@ namespace AC
         public override void LoadContent(ContentManager content)
         {
             Radius = 6;
-            Frequency = 260;
+            Frequency = 270;
             model = content.Load<Model>("Animals/Rhino_Mesh");
             skinningData = model.Tag as SkinningData;
 

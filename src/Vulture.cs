@@ -12,9 +12,10 @@ namespace AC
 {
     /// <summary>
     /// Vulture that perches 10 units behind the launch point and, once the player is in the air,
-    /// flies after the flight along -Z at a fixed height, never more than 30 units ahead of the
-    /// player. Landing on its back bounces the player and unlocks award 2; flying into its body
-    /// lets it grab the player (Player's riding mode) and carry them for 3 seconds, once a turn.
+    /// circles the flight: it overtakes the player, glides slowly once 40 units ahead until the
+    /// player is 10 past it, and climbs or sinks toward the player's height. Landing on its back
+    /// bounces the player and unlocks award 2; flying into its body lets it grab the player
+    /// (Player's riding mode) and carry them for 3 seconds, once a turn.
     /// </summary>
     class Vulture : Entity
     {
@@ -28,14 +29,17 @@ namespace AC
         BoundingBox backHitbox, bodyHitbox;
         FadeTimer carryTime = new FadeTimer();
         bool isFlying;
+        bool isGliding;
         bool hasCarried;
         /// <summary>
-        /// The player's Z on the last collision test: the vulture's pace and its next perch.
+        /// The player's position on the last collision test: what the vulture circles, and its
+        /// next perch. The height is not taken while the player hangs below the vulture.
         /// </summary>
-        float playerZ;
+        float playerY, playerZ;
 
-        const float Speed = 12;
-        const float Height = 4;
+        const float Speed = 30;
+        const float GlideSpeed = 6;
+        const float ClimbSpeed = 5;
 
         public override void LoadContent(ContentManager content)
         {
@@ -76,6 +80,7 @@ namespace AC
         {
             position = new Vector3(0, 0, playerZ + 10);
             isFlying = false;
+            isGliding = false;
             hasCarried = false;
         }
 
@@ -84,9 +89,13 @@ namespace AC
             float t = (float)gameTime.ElapsedGameTime.TotalSeconds;
             if (isFlying)
             {
-                if (position.Z > playerZ - 30)
-                    position.Z -= Speed * t;
-                position.Y = Math.Min(Height, position.Y + Speed * t);
+                if (position.Z < playerZ - 40)
+                    isGliding = true;
+                if (position.Z > playerZ + 10)
+                    isGliding = false;
+                position.Z -= (isGliding ? GlideSpeed : Speed) * t;
+                // Never lower than 2, so a carried player stays above the ground at Y -1.
+                position.Y = Math.Max(2, position.Y + MathHelper.Clamp(playerY - position.Y, -ClimbSpeed * t, ClimbSpeed * t));
             }
 
             // The back is the top of the body; the body takes the rest, talons included.
@@ -119,6 +128,7 @@ namespace AC
                 }
                 return false;
             }
+            playerY = player.Position.Y;
 
             // Only a descending player lands on the back; the bounce sends them up and clear.
             if (player.Velocity.Y < 0 && player.BoundingSphere.Intersects(backHitbox))

@@ -145,6 +145,8 @@ namespace AC.Tests
         /// <summary>Plays the three turns (A aims, A fires, then the flight runs out) up to the end panel.</summary>
         public void PlayThreeTurns()
         {
+            // The full game: in the trial the pole can stop the third turn (the trial has its own test).
+            Guide.SimulateTrialMode = false;
             for (int turn = 1; turn <= 3; turn++)
             {
                 Assert.Equal(turn, Main.TurnNumber);
