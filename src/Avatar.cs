@@ -61,7 +61,11 @@ namespace AC
             {
                 avatarDescription = value;
                 // A new description needs a new renderer, because the renderer is built from one
-                // description.
+                // description; the old one is disposed.
+                if (avatarRenderer != null)
+                {
+                    avatarRenderer.Dispose();
+                }
                 avatarRenderer = new AvatarRenderer(value);
             }
         }
@@ -96,6 +100,10 @@ namespace AC
                 avatarDescription = AvatarDescription.CreateRandom();
             }
 
+            if (avatarRenderer != null)
+            {
+                avatarRenderer.Dispose();
+            }
             avatarRenderer = new AvatarRenderer(avatarDescription);
         }
 
@@ -166,6 +174,10 @@ namespace AC
         public void ChangeAvatar()
         {
             avatarDescription = AvatarDescription.CreateRandom();
+            if (avatarRenderer != null)
+            {
+                avatarRenderer.Dispose();
+            }
             avatarRenderer = new AvatarRenderer(avatarDescription);
         }
 

@@ -100,13 +100,6 @@ namespace AC
         {
             // Pins the height to 0.3 every frame, whatever else moved it.
             Position = new Vector3(Position.X, 0.3f, Position.Z);
-            // The boxes are rebuilt every Update, after the height is pinned.
-            underHitbox = recalculateBoundingBox(new Vector3(0.83546257f, 1.7599987f, 2.3727727f), new Vector3(-1.3240356f, 2.4991918f, -1.691886f));
-            rearHitbox = recalculateBoundingBox(new Vector3(1.3519614f, 1.7599987f, 2.7559586f), new Vector3(0.68416595f, 2.6891613f, -1.6918011f));
-            jumpHitbox = recalculateBoundingBox(new Vector3(1.0650926f, 2.8499978f, 3.2417269f), new Vector3(-0.9332229f, 4.1131005f, -2.0308237f));
-            // The no-spawn box starts at ground level and reaches about 4 units up.
-            NoSpawnHere = recalculateBoundingBox(new Vector3(3.8437293f, 0, 3.6637077f), new Vector3(-3.567871f, 4.0556283f, -2.8518753f));
-
             //animation
             long ticksDelta = (long)(animSpeed * (gameTime.ElapsedGameTime.Ticks));
 
@@ -117,6 +110,13 @@ namespace AC
             worldMatrix = Matrix.CreateFromYawPitchRoll(
                 MathHelper.ToRadians(Rotation.Y), MathHelper.ToRadians(Rotation.X), MathHelper.ToRadians(Rotation.Z))
                     * Matrix.CreateScale(Scale) * Matrix.CreateTranslation(Position);
+
+            // The boxes are rebuilt every Update, after the height is pinned.
+            underHitbox = recalculateBoundingBox(new Vector3(0.83546257f, 1.7599987f, 2.3727727f), new Vector3(-1.3240356f, 2.4991918f, -1.691886f));
+            rearHitbox = recalculateBoundingBox(new Vector3(1.3519614f, 1.7599987f, 2.7559586f), new Vector3(0.68416595f, 2.6891613f, -1.6918011f));
+            jumpHitbox = recalculateBoundingBox(new Vector3(1.0650926f, 2.8499978f, 3.2417269f), new Vector3(-0.9332229f, 4.1131005f, -2.0308237f));
+            // The no-spawn box starts at ground level and reaches about 4 units up.
+            NoSpawnHere = recalculateBoundingBox(new Vector3(3.8437293f, 0, 3.6637077f), new Vector3(-3.567871f, 4.0556283f, -2.8518753f));
 
             animation.Update(timeDelta, true, worldMatrix);
 

@@ -86,16 +86,17 @@ namespace AC
 
         public override void Update(GameTime gameTime)
         {
+            long ticks = (long)(animSpeed * gameTime.ElapsedGameTime.Ticks);
+            TimeSpan elapsedTime = new TimeSpan(ticks);
+
+            worldMatrix = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(Rotation.Y), MathHelper.ToRadians(Rotation.X), MathHelper.ToRadians(Rotation.Z)) * Matrix.CreateScale(Scale) * Matrix.CreateTranslation(Position);
+
             // Model-space corners; the croc faces -Z, so its tail is on the +Z side the player
             // comes from.
             backHitbox = recalculateBoundingBox(new Vector3(-0.8f, 0.6f, 2.5f), new Vector3(0.8f, 1.2f, -2f));
             jawsHitbox = recalculateBoundingBox(new Vector3(-0.6f, 0.2f, -2f), new Vector3(0.6f, 1.4f, -4.5f));
             tailHitbox = recalculateBoundingBox(new Vector3(-0.4f, 0f, 2.5f), new Vector3(0.4f, 0.8f, 5f));
             NoSpawnHere = recalculateBoundingBox(new Vector3(-1.5f, -0.2f, 5.5f), new Vector3(1.5f, 1.8f, -5f));
-            long ticks = (long)(animSpeed * gameTime.ElapsedGameTime.Ticks);
-            TimeSpan elapsedTime = new TimeSpan(ticks);
-
-            worldMatrix = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(Rotation.Y), MathHelper.ToRadians(Rotation.X), MathHelper.ToRadians(Rotation.Z)) * Matrix.CreateScale(Scale) * Matrix.CreateTranslation(Position);
 
             //Update animation
             animation.Update(elapsedTime, true, worldMatrix);

@@ -27,6 +27,7 @@ namespace AC
         FadeTimer popdowTime;
         bool hitBum;
         bool inBum;
+        bool laughed;
 
         public override void LoadContent(ContentManager content)
         {
@@ -73,6 +74,7 @@ namespace AC
             SkinnedModel.AnimationClip run = skinningData.AnimationClips["Idle"];
             animation.StartClip(run, true);
             hitBum = false;
+            laughed = false;
             timeSinceHitBum.TransitionPosition = 0;
             popupTime.TransitionPosition = 0;
             waitWhilstLaughing.TransitionPosition = 0;
@@ -84,6 +86,14 @@ namespace AC
         public override void Update(GameTime gameTime)
         {
             {
+                TimeSpan ss = new TimeSpan((long)(this.animSpeed * gameTime.ElapsedGameTime.Ticks));
+
+                worldMatrix = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(this.Rotation.Y),
+                                                                MathHelper.ToRadians(this.Rotation.X),
+                                                                MathHelper.ToRadians(this.Rotation.Z)) *
+                              Matrix.CreateScale(this.Scale) *
+                              Matrix.CreateTranslation(this.Position);
+
                 // Boxes are rebuilt every frame from model-space corners so they follow the
                 // current transform.
                 assBox = recalculateBoundingBox(new Vector3(-1.0289645f, 2.2899983f, 4.1624236f), new Vector3(1.0442009f, 4.122994f, 3.1846883f));
@@ -92,13 +102,6 @@ namespace AC
                 underBox = recalculateBoundingBox(new Vector3(-1.6164703f, 2.1999984f, 3.2327073f), new Vector3(1.4763598f, 2.6312375f, -0.23965915f));
                 stopBox = recalculateBoundingBox(new Vector3(-1.2807542f, 1.6299992f, 3.8394797f), new Vector3(0.95030856f, 2.7621982f, 3.1745322f));
                 NoSpawnHere = recalculateBoundingBox(new Vector3(-2.061472f, -0.31999993f, 6.344555f), new Vector3(2.0543575f, 5.834423f, -4.3938913f));
-                TimeSpan ss = new TimeSpan((long)(this.animSpeed * gameTime.ElapsedGameTime.Ticks));
-
-                worldMatrix = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(this.Rotation.Y),
-                                                                MathHelper.ToRadians(this.Rotation.X),
-                                                                MathHelper.ToRadians(this.Rotation.Z)) *
-                              Matrix.CreateScale(this.Scale) *
-                              Matrix.CreateTranslation(this.Position);
 
                 animation.Update(ss, true, worldMatrix);
 
@@ -274,12 +277,12 @@ namespace AC
                         yPosition = MathHelper.SmoothStep(600, 720, popdowTime.TransitionPosition);
                     }
 
-                    // This is true on every frame from the end of the rise on, so a new laugh cue
-                    // is played each frame while the hyena is shown.
-                    if (popupTime.TransitionPosition == 1)
+                    // The laugh plays once, when the rise ends; Reset allows the next one.
+                    if (popupTime.TransitionPosition == 1 && !laughed)
                     {
                         Cue laugh = Main.SoundBank.GetCue("HyenasLaugh");
                         laugh.Play();
+                        laughed = true;
                     }
 
                     Vector3 vector = Project(position, Main.Graphics.GraphicsDevice.Viewport, Main.Camera, Matrix.Identity);
@@ -314,7 +317,7 @@ namespace AC
                     effect.Projection = Main.Camera.ProjectionMatrix;
                     effect.World = Matrix.CreateScale(this.Scale) *
                                    transforms[mesh.ParentBone.Index] *
-                                   Matrix.CreateFromYawPitchRoll(this.Rotation.Y, this.Rotation.X, this.Rotation.Z) *
+                                   Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(this.Rotation.Y), MathHelper.ToRadians(this.Rotation.X), MathHelper.ToRadians(this.Rotation.Z)) *
                                    Matrix.CreateTranslation(this.Position);
                 }
                 mesh.Draw();

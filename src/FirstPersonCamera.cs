@@ -30,7 +30,7 @@ namespace AC
                 yawAngle = -input.CurrentGamePadStates[(int)GameHelper.ControllingPlayer].ThumbSticks.Right.X * elapsedMilliseconds * 0.001f;
             }
 
-            Vector3 cameraHorizontal = Vector3.Cross(Vector3.Up, LookAt);
+            Vector3 cameraHorizontal = Vector3.Normalize(Vector3.Cross(Vector3.Up, LookAt));
             Vector3 pitchDirection = Vector3.Cross(cameraHorizontal,Vector3.Up);
 
             Matrix pitchOrientation = Matrix.CreateFromAxisAngle(cameraHorizontal, pitchAngle);

@@ -255,6 +255,9 @@ namespace AC
             cannon.Unload();
             manageTopScores.Unload();
             player.Unload();
+            poo.Unload();
+            Main.ScreenManager.Game.Components.Remove(smoke);
+            GameHelper.StorageDeviceManager.DeviceDisconnected -= StorageDeviceManager_DeviceDisconnected;
             base.UnloadContent();
         }
 
@@ -289,17 +292,21 @@ namespace AC
             }
             vulture.Reset();
             
+            StorageContainer container = null;
             try
             {
                 // The container is opened around the award save and disposed right after; a
                 // failure is only traced, so a reset never fails over storage.
-                StorageContainer container = GameHelper.StorageDeviceManager.Device.OpenContainer("AvatarCannon");
+                container = GameHelper.StorageDeviceManager.Device.OpenContainer("AvatarCannon");
                 Main.Awards.SaveAwardProgress(Main.Awards.filename);
                 container.Dispose();
                 container = null;
             }
             catch (Exception e)
             {
+                if (container != null)
+                    container.Dispose();
+
                 Trace.Write("Error saving rewards: " + e.Message);
             }
 
@@ -836,6 +843,7 @@ namespace AC
         private void SaveScores()
         {
             StorageContainer container = null;
+            Stream stream = null;
             try
             {
                 // Below 2,000,000 free bytes the save is skipped and only a warning is shown. The
@@ -854,7 +862,7 @@ namespace AC
                     string filename = Path.Combine(container.Path, "Top100.xml");
 
                     // Open the file, creating it if necessary
-                    Stream stream = File.Create(filename);
+                    stream = File.Create(filename);
 
                     // Convert the object to XML data and put it in the stream
                     XmlSerializer serializer = new XmlSerializer(typeof(Leaderboard));
@@ -869,8 +877,9 @@ namespace AC
             }
             catch (Exception e)
             {
-                // The container is disposed on failure so it is not left open. The stream opened
-                // inside the try is not closed on this path.
+                // The stream and the container are closed on failure so neither is left open.
+                if (stream != null)
+                    stream.Close();
                 if (container != null)
                     container.Dispose();
 

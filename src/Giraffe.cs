@@ -62,12 +62,6 @@ namespace AC
         public override void Update(GameTime gameTime)
         {
             {
-                // Boxes are rebuilt every frame from model-space corners so they follow the
-                // current position, rotation and scale.
-                jumpBox = this.recalculateBoundingBox(new Vector3(-1.2561487f, 6.460053f, -3.0706127f), new Vector3(1.3879704f, 7.523163f, 0.5555327f));
-                downBox = this.recalculateBoundingBox(new Vector3(-1.3061486f, 4.710013f, -3.3306124f), new Vector3(1.3379705f, 6.4131374f, 1.8355315f));
-                collisionBox = this.recalculateBoundingBox(new Vector3(-1.8126941f, 0.000000f, -4.525461f), new Vector3(2.1147027f, 14.992203f, 8.124573f));
-                NoSpawnHere = recalculateBoundingBox(new Vector3(-2.3452005f, 0.000000f, 9.35425f), new Vector3(2.084262f, 6.967254f, -5.3002186f));
                 // Scales elapsed time by animSpeed, e.g. 1.0 plays at normal rate and 0.5 would
                 // advance a 16 ms frame by 8 ms.
                 TimeSpan ss = new TimeSpan((long)(this.animSpeed*gameTime.ElapsedGameTime.Ticks));
@@ -77,6 +71,13 @@ namespace AC
                                                                 MathHelper.ToRadians(this.Rotation.Z)) *
                               Matrix.CreateScale(1) *
                               Matrix.CreateTranslation(this.Position);
+
+                // Boxes are rebuilt every frame from model-space corners so they follow the
+                // current position, rotation and scale.
+                jumpBox = this.recalculateBoundingBox(new Vector3(-1.2561487f, 6.460053f, -3.0706127f), new Vector3(1.3879704f, 7.523163f, 0.5555327f));
+                downBox = this.recalculateBoundingBox(new Vector3(-1.3061486f, 4.710013f, -3.3306124f), new Vector3(1.3379705f, 6.4131374f, 1.8355315f));
+                collisionBox = this.recalculateBoundingBox(new Vector3(-1.8126941f, 0.000000f, -4.525461f), new Vector3(2.1147027f, 14.992203f, 8.124573f));
+                NoSpawnHere = recalculateBoundingBox(new Vector3(-2.3452005f, 0.000000f, 9.35425f), new Vector3(2.084262f, 6.967254f, -5.3002186f));
 
                 animation.Update(ss, true, worldMatrix);
                 base.Update(gameTime);

@@ -50,17 +50,18 @@ namespace AC
         }
         public override void Update(GameTime gameTime)
         {
+            // animSpeed 1 plays clips at game speed. Fractional ticks are truncated.
+            long ticks = (long)(animSpeed * gameTime.ElapsedGameTime.Ticks);
+            TimeSpan elapsedTime = new TimeSpan(ticks);         
+
+            worldMatrix = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(Rotation.Y), MathHelper.ToRadians(Rotation.X), MathHelper.ToRadians(Rotation.Z)) * Matrix.CreateScale(Scale) * Matrix.CreateTranslation(Position);
+
             // The back box runs from Y 1.97 to 4.43. The rear box reaches down to Y -0.06, so it
             // can be hit from low approaches.
             hitbox = recalculateBoundingBox(new Vector3(2.3299017f, 1.9699986f, 2.8591802f), new Vector3(-1.7730827f, 4.4290075f, -1.3932899f));
             assBox = recalculateBoundingBox(new Vector3(-1.9037681f, -0.06000047f, 4.0344825f), new Vector3(2.2134242f, 4.136871f, 2.9413855f));
             headBox = recalculateBoundingBox(new Vector3(2.0014765f, 1.7499988f, -1.3849888f), new Vector3(-1.0583751f, 3.9844732f, -4.618176f));
             NoSpawnHere = recalculateBoundingBox(new Vector3(-2.9240515f, -0.53999984f, 7.2687235f), new Vector3(2.9190748f, 5.4427214f, -6.3124228f));
-            // animSpeed 1 plays clips at game speed. Fractional ticks are truncated.
-            long ticks = (long)(animSpeed * gameTime.ElapsedGameTime.Ticks);
-            TimeSpan elapsedTime = new TimeSpan(ticks);         
-
-            worldMatrix = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(Rotation.Y), MathHelper.ToRadians(Rotation.X), MathHelper.ToRadians(Rotation.Z)) * Matrix.CreateScale(Scale) * Matrix.CreateTranslation(Position);
 
             //Update animation
             animation.Update(elapsedTime, true, worldMatrix);

@@ -71,6 +71,7 @@ namespace AC
             spriteBatch.Begin();
             DrawBackground(mountainOffset, spriteBatch, mountain);
             DrawBackground(blueTreesOffset, spriteBatch, blueTrees);
+            DrawBackground(treesOffset, spriteBatch, trees);
             DrawBackground(backGrassOffset, spriteBatch, backGrass);
             DrawBackground(animalLayerOffset, spriteBatch, animalLayer);
             DrawBackground(frontGrassOffset, spriteBatch, frontGrass);

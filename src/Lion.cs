@@ -120,6 +120,16 @@ namespace AC
 
         public override void Update(GameTime gameTime)
         {
+            // Frame time is scaled by animSpeed: at 0.5, a 16 ms frame advances the clip by 8 ms.
+            long ticks = (long)(animSpeed * gameTime.ElapsedGameTime.Ticks);
+
+            TimeSpan span = new TimeSpan(ticks);
+            // Scale, then yaw/pitch/roll, then translation. The skin transforms take this world
+            // matrix, so Draw sets no World.
+            worldMatrix = Matrix.CreateScale(Scale) * Matrix.CreateFromYawPitchRoll(
+                MathHelper.ToRadians(Rotation.Y), MathHelper.ToRadians(Rotation.X), 
+                MathHelper.ToRadians(Rotation.Z)) * Matrix.CreateTranslation(Position);
+
             // The hit zones are rebuilt on every update from fixed corner values.
             jumpHitbox = recalculateBoundingBox(
                 new Vector3(-1.3406805f, 2.8499978f, -0.9256004f), 
@@ -139,16 +149,6 @@ namespace AC
             trialJumpBox = recalculateBoundingBox(
                 new Vector3(-3.5962641f, 5.2600255f, -3.7388906f), 
                 new Vector3(3.6491394f, 5.6012897f, 3.7879004f));
-
-            // Frame time is scaled by animSpeed: at 0.5, a 16 ms frame advances the clip by 8 ms.
-            long ticks = (long)(animSpeed * gameTime.ElapsedGameTime.Ticks);
-
-            TimeSpan span = new TimeSpan(ticks);
-            // Scale, then yaw/pitch/roll, then translation. The skin transforms take this world
-            // matrix, so Draw sets no World.
-            worldMatrix = Matrix.CreateScale(Scale) * Matrix.CreateFromYawPitchRoll(
-                MathHelper.ToRadians(Rotation.Y), MathHelper.ToRadians(Rotation.X), 
-                MathHelper.ToRadians(Rotation.Z)) * Matrix.CreateTranslation(Position);
 
             animation.Update(span, true, worldMatrix);
 

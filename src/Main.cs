@@ -365,8 +365,8 @@ namespace AC
 
         /// <summary>
         /// Builds Top100, TopFriends, PersonalBest and FriendsBest. It uses the saved Top100.xml
-        /// when present, otherwise the bundled scores. Any failure disposes the container and
-        /// prompts for another storage device.
+        /// when present, otherwise the bundled scores. Any failure closes the open file, disposes
+        /// the container and prompts for another storage device.
         /// </summary>
         private void LoadHiScores()
         {
@@ -376,6 +376,7 @@ namespace AC
             PreLoaded handler = new PreLoaded();
             handler.PreLoadedList = new List<TopPreLoaded>();
             StorageContainer container = null;
+            FileStream fileStream = null;
             try
             {
                 // Bundled defaults, read from the title content and not from the storage device.
@@ -384,7 +385,7 @@ namespace AC
                 if (File.Exists(fullFileName))
                 {
                     System.Diagnostics.Trace.WriteLine("Loading: " + fullFileName);
-                    FileStream fileStream = File.Open(fullFileName, FileMode.Open, FileAccess.Read);
+                    fileStream = File.Open(fullFileName, FileMode.Open, FileAccess.Read);
                     XmlSerializer serializer = new XmlSerializer(typeof(PreLoaded));
                     handler = (PreLoaded)serializer.Deserialize(fileStream);
                     fileStream.Close();
@@ -406,7 +407,7 @@ namespace AC
                 if (File.Exists(fullFileName))
                 {
                     System.Diagnostics.Trace.WriteLine("Loading: " + fullFileName);
-                    FileStream fileStream = File.Open(fullFileName, FileMode.Open, FileAccess.Read);
+                    fileStream = File.Open(fullFileName, FileMode.Open, FileAccess.Read);
                     XmlSerializer serializer = new XmlSerializer(typeof(Leaderboard));
                     Leaderboard = (Leaderboard)serializer.Deserialize(fileStream);
 
@@ -497,6 +498,7 @@ namespace AC
                     Leaderboard.TopFriends.Add(new TopXML(Gamer.SignedInGamers[GameHelper.ControllingPlayer.Value].Gamertag, 0,
                         Gamer.SignedInGamers[GameHelper.ControllingPlayer.Value].Avatar.Description));
                         
+                    container.Dispose();
                 }
                 // Caps the table at 100 after sorting. For example, 103 entries lose indices 100
                 // to 102, the three lowest distances.
@@ -510,6 +512,10 @@ namespace AC
             }
             catch (Exception e)
             {
+                if (fileStream != null)
+                {
+                    fileStream.Close();
+                }
                 if (container != null)
                 {
                     container.Dispose();

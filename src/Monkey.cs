@@ -61,13 +61,14 @@ namespace AC
 
         public override void Update(GameTime gameTime)
         {
-            // The hitbox reaches well above the monkey: it leaps up at a player flying low.
-            hitbox = recalculateBoundingBox(new Vector3(-1f, 0f, 1f), new Vector3(1f, 3.5f, -1f));
-            NoSpawnHere = recalculateBoundingBox(new Vector3(-1.5f, -0.2f, 1.5f), new Vector3(1.5f, 3.5f, -1.5f));
             long ticks = (long)(animSpeed * gameTime.ElapsedGameTime.Ticks);
             TimeSpan elapsedTime = new TimeSpan(ticks);
 
             worldMatrix = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(Rotation.Y), MathHelper.ToRadians(Rotation.X), MathHelper.ToRadians(Rotation.Z)) * Matrix.CreateScale(Scale) * Matrix.CreateTranslation(Position);
+
+            // The hitbox reaches well above the monkey: it leaps up at a player flying low.
+            hitbox = recalculateBoundingBox(new Vector3(-1f, 0f, 1f), new Vector3(1f, 3.5f, -1f));
+            NoSpawnHere = recalculateBoundingBox(new Vector3(-1.5f, -0.2f, 1.5f), new Vector3(1.5f, 3.5f, -1.5f));
 
             //Update animation
             animation.Update(elapsedTime, true, worldMatrix);

@@ -90,18 +90,19 @@ namespace AC
 
         public override void Update(GameTime gameTime)
         {
-            // These are rebuilt every update. NoSpawnHere spans Y 0.11 to 4.90 and covers the
-            // whole bird.
-            jumpHitbox = recalculateBoundingBox(new Vector3(0.9756179f, 3.689997f, 1.4186698f), new Vector3(-1.055129f, 3.7708595f, -1.7971072f));
-            rearHitbox = recalculateBoundingBox(new Vector3(0.861341f, 2.2699983f, 1.3134148f), new Vector3(-0.97745156f, 3.6311076f, -1.8307848f));
-            underHitbox = recalculateBoundingBox(new Vector3(0.622504f, 1.9699986f, 1.6768982f), new Vector3(-0.56758666f, 2.1035302f, -1.8864303f));
-            NoSpawnHere = recalculateBoundingBox(new Vector3(3.6388123f, 0.10999997f, 2.6291568f), new Vector3(-3.255292f, 4.903868f, -2.5486336f));
             long ticks = (long)(animSpeed * gameTime.ElapsedGameTime.Ticks);
             TimeSpan elapsedTime = new TimeSpan(ticks);            
 
             // Rotation comes before scale here, the reverse of Zebra. This makes no difference for
             // a uniform scale.
             worldMatrix = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(Rotation.Y), MathHelper.ToRadians(Rotation.X), MathHelper.ToRadians(Rotation.Z)) * Matrix.CreateScale(Scale) * Matrix.CreateTranslation(Position);
+
+            // These are rebuilt every update. NoSpawnHere spans Y 0.11 to 4.90 and covers the
+            // whole bird.
+            jumpHitbox = recalculateBoundingBox(new Vector3(0.9756179f, 3.689997f, 1.4186698f), new Vector3(-1.055129f, 3.7708595f, -1.7971072f));
+            rearHitbox = recalculateBoundingBox(new Vector3(0.861341f, 2.2699983f, 1.3134148f), new Vector3(-0.97745156f, 3.6311076f, -1.8307848f));
+            underHitbox = recalculateBoundingBox(new Vector3(0.622504f, 1.9699986f, 1.6768982f), new Vector3(-0.56758666f, 2.1035302f, -1.8864303f));
+            NoSpawnHere = recalculateBoundingBox(new Vector3(3.6388123f, 0.10999997f, 2.6291568f), new Vector3(-3.255292f, 4.903868f, -2.5486336f));
 
             //Update animation
             animation.Update(elapsedTime, true, worldMatrix);

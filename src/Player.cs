@@ -208,6 +208,8 @@ namespace AC
         public void Unload()
         {
             avatar.Unload();
+            Main.ScreenManager.Game.Components.Remove(dust);
+            Main.ScreenManager.Game.Components.Remove(grassTufts);
         }
 
         public void Fly(GameTime gameTime, float power, float angleInDegrees)
@@ -217,9 +219,9 @@ namespace AC
             power *= 100f;
             angleInDegrees = MathHelper.ToRadians(angleInDegrees);
 
-            // Y follows the angle argument, but Z follows the current pitch. Both are scaled by
-            // power times 100 and by frame time.
-            velocity += new Vector3(0, ((float)Math.Cos(MathHelper.ToRadians(offsetAngle) + angleInDegrees) * t) * power, ((float)Math.Sin(MathHelper.ToRadians(offsetAngle) + rotation.X) * t) * power);
+            // Y and Z both follow the angle argument. Both are scaled by power times 100 and by
+            // frame time.
+            velocity += new Vector3(0, ((float)Math.Cos(MathHelper.ToRadians(offsetAngle) + angleInDegrees) * t) * power, ((float)Math.Sin(MathHelper.ToRadians(offsetAngle) + angleInDegrees) * t) * power);
         }
 
         public void ShootPlayer(GameTime gameTime, float power)
@@ -387,6 +389,8 @@ namespace AC
                 }
                
                 avatar.WorldMatrix = Matrix.CreateFromYawPitchRoll(rotation.Y, rotation.X, rotation.Z) * Matrix.CreateTranslation(position - new Vector3(0, -1.45f, -0.3f));
+                // Kept for the landing dust below, which reads the state from before this frame.
+                bool wasBouncingBack = isBouncingBack;
                 // A Z velocity above -0.2 counts as stopped or moving backward.
                 if (velocity.Z > -0.2f)
                 {
@@ -407,7 +411,7 @@ namespace AC
                     if (velocity.Z > -0.2f)
                     {
                         
-                        if (!isBouncingBack)
+                        if (!wasBouncingBack)
                         {
                             
                             dust.AddParticle(new Vector3(0, 0, position.Z), new Vector3(0.0f, 1f, 0.0f));
@@ -455,7 +459,7 @@ namespace AC
                         { 
                             AnimationType = AnimationType.Sit;
                             velocity = new Vector3(0, 0, 0);
-                            rotation = new Vector3(90, 0, 0);
+                            rotation = new Vector3(MathHelper.ToRadians(90), 0, 0);
                         }
 
                         // The turn ends 1.75 seconds after coming to rest. The timer advances only

@@ -32,6 +32,7 @@ namespace AC
         private FadeTimer timeSinceHitBum, popupTime, waitWhilstLaughing, popdowTime;
         private bool hitPoo;
         private bool isInPoo;
+        private bool laughed;
         /// <summary>
         /// Accumulated seconds that pace the heat particles.
         /// </summary>
@@ -69,12 +70,20 @@ namespace AC
             isInPoo = false;
             this.timer.TransitionPosition = 0;
             this.hitPoo = false;
+            this.laughed = false;
             this.timeSinceHitBum.TransitionPosition = 0;
             this.popupTime.TransitionPosition = 0;
             this.waitWhilstLaughing.TransitionPosition = 0;
             this.popdowTime.TransitionPosition = 0;
             this.bumTime.TransitionPosition = 0;
 
+        }
+        /// <summary>
+        /// Takes the heat particles out of the game's components.
+        /// </summary>
+        public void Unload()
+        {
+            Main.ScreenManager.Game.Components.Remove(pooHeat);
         }
         /// <summary>
         /// Loads all content for this item.
@@ -150,9 +159,9 @@ namespace AC
                 Cue soundCue = Main.SoundBank.GetCue("AnimalHit");
                 soundCue.Play();
 
-                // Adds one step to award 3 unless it is already unlocked. This needs a controlling
-                // player with a signed-in gamer.
-                if (!Main.Awards.IsAwardUnlocked(Main.Awards.Awards[3], SignedInGamer.SignedInGamers[GameHelper.ControllingPlayer.Value].Gamertag))
+                // Adds one step to award 3 unless it is already unlocked, when a controlling player
+                // has a signed-in gamer.
+                if (GameHelper.ValidGamerProfileSignIn() && !Main.Awards.IsAwardUnlocked(Main.Awards.Awards[3], SignedInGamer.SignedInGamers[GameHelper.ControllingPlayer.Value].Gamertag))
                 {
                     Main.Awards.AddAwardProgress(Main.Awards.Awards[3], SignedInGamer.SignedInGamers[GameHelper.ControllingPlayer.Value].Gamertag, 1);
                 }
@@ -231,10 +240,12 @@ namespace AC
                 else
                     offSet = MathHelper.SmoothStep(600, 720, popdowTime.TransitionPosition);
 
-                if (popupTime.TransitionPosition == 1)
+                // The laugh plays once, when the rise ends; Reset allows the next one.
+                if (popupTime.TransitionPosition == 1 && !laughed)
                 {
                     Cue soundCue = Main.SoundBank.GetCue("HyenasLaugh");
                     soundCue.Play();
+                    laughed = true;
                 }
                 // Screen position of the dung. The hyena is drawn 350 px to its left at 0.3 scale.
                 Vector3 vec = LGSE.Utils.Project(this.position, Main.Graphics.GraphicsDevice.Viewport, Main.Camera.ProjectionMatrix, Main.Camera.ViewMatrix, Matrix.Identity);

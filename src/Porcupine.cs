@@ -78,15 +78,16 @@ namespace AC
 
         public override void Update(GameTime gameTime)
         {
+            long ticks = (long)(animSpeed * gameTime.ElapsedGameTime.Ticks);
+            TimeSpan elapsedTime = new TimeSpan(ticks);
+
+            worldMatrix = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(Rotation.Y), MathHelper.ToRadians(Rotation.X), MathHelper.ToRadians(Rotation.Z)) * Matrix.CreateScale(Scale) * Matrix.CreateTranslation(Position);
+
             // Model-space corners; the porcupine faces -Z, so its rear is on the +Z side the
             // player comes from.
             quillsHitbox = recalculateBoundingBox(new Vector3(-0.6f, 0.5f, 0.9f), new Vector3(0.6f, 1.2f, -0.9f));
             rearHitbox = recalculateBoundingBox(new Vector3(-0.6f, 0f, 0.9f), new Vector3(0.6f, 1f, 1.4f));
             NoSpawnHere = recalculateBoundingBox(new Vector3(-1.2f, -0.2f, 1.8f), new Vector3(1.2f, 1.6f, -1.5f));
-            long ticks = (long)(animSpeed * gameTime.ElapsedGameTime.Ticks);
-            TimeSpan elapsedTime = new TimeSpan(ticks);
-
-            worldMatrix = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(Rotation.Y), MathHelper.ToRadians(Rotation.X), MathHelper.ToRadians(Rotation.Z)) * Matrix.CreateScale(Scale) * Matrix.CreateTranslation(Position);
 
             //Update animation
             animation.Update(elapsedTime, true, worldMatrix);

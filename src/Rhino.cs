@@ -95,6 +95,11 @@ namespace AC
 
         public override void Update(GameTime gameTime)
         {
+            long ticks = (long)(animSpeed * gameTime.ElapsedGameTime.Ticks);
+            TimeSpan elapsedTime = new TimeSpan(ticks);
+
+            worldMatrix = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(Rotation.Y), MathHelper.ToRadians(Rotation.X), MathHelper.ToRadians(Rotation.Z)) * Matrix.CreateScale(Scale) * Matrix.CreateTranslation(Position);
+
             // Model-space corners; the rhino faces -Z, so its rear is on the +Z side the player
             // comes from and the horn is at the far end.
             backHitbox = recalculateBoundingBox(new Vector3(-1.2f, 2f, 2.2f), new Vector3(1.2f, 2.7f, -1.5f));
@@ -102,10 +107,6 @@ namespace AC
             rearHitbox = recalculateBoundingBox(new Vector3(-1f, 0.5f, 2.2f), new Vector3(1f, 2.2f, 2.8f));
             underHitbox = recalculateBoundingBox(new Vector3(-1f, 0.8f, 2f), new Vector3(1f, 1.2f, -1.5f));
             NoSpawnHere = recalculateBoundingBox(new Vector3(-2f, -0.3f, 4f), new Vector3(2f, 3.2f, -4f));
-            long ticks = (long)(animSpeed * gameTime.ElapsedGameTime.Ticks);
-            TimeSpan elapsedTime = new TimeSpan(ticks);
-
-            worldMatrix = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(Rotation.Y), MathHelper.ToRadians(Rotation.X), MathHelper.ToRadians(Rotation.Z)) * Matrix.CreateScale(Scale) * Matrix.CreateTranslation(Position);
 
             //Update animation
             animation.Update(elapsedTime, true, worldMatrix);

@@ -49,7 +49,11 @@ namespace AC
             set
             {
                 avatarDescription = value;
-                // Each assignment builds a new renderer for the description.
+                // Each assignment builds a new renderer for the description and disposes the old.
+                if (avatarRenderer != null)
+                {
+                    avatarRenderer.Dispose();
+                }
                 avatarRenderer = new AvatarRenderer(avatarDescription);
             }
         }

@@ -81,11 +81,6 @@ namespace AC
 
         public override void Update(GameTime gameTime)
         {
-            // The corner points are in model space and depend on worldMatrix. That matrix is only
-            // rebuilt further down, so these boxes use last frame's transform.
-            hitbox = recalculateBoundingBox(new Vector3(-1.9206562f, 0, 3.0039482f), new Vector3(6.8763046f, 6.6336746f, -6.930485f));
-            NoSpawnHere = recalculateBoundingBox(new Vector3(12.447099f, -0.13000093f, 5.8921413f), new Vector3(-10.678846f, 9.235889f, -7.5818615f));
-         
             // Scales elapsed ticks by animSpeed. With animSpeed 1 the clip plays at real time, and
             // 0.5 would play it at half speed.
             long time = (long)(animSpeed * (float)gameTime.ElapsedGameTime.Ticks);
@@ -99,6 +94,11 @@ namespace AC
             worldMatrix = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(Rotation.Y),
                                                 MathHelper.ToRadians(Rotation.X),
                                                 MathHelper.ToRadians(Rotation.Z)) * Matrix.CreateScale(Scale) * Matrix.CreateTranslation(Position);
+
+            // The corner points are in model space and depend on worldMatrix, so these boxes are
+            // built once it has been rebuilt for this frame.
+            hitbox = recalculateBoundingBox(new Vector3(-1.9206562f, 0, 3.0039482f), new Vector3(6.8763046f, 6.6336746f, -6.930485f));
+            NoSpawnHere = recalculateBoundingBox(new Vector3(12.447099f, -0.13000093f, 5.8921413f), new Vector3(-10.678846f, 9.235889f, -7.5818615f));
 
             animation.Update(ts, true, worldMatrix);
 

@@ -20,8 +20,8 @@ namespace AC
         /// </summary>
         AvatarTopScore[] avatarTopScore = new AvatarTopScore[101];
         /// <summary>
-        /// Fixed at five slots, so more than five friend scores in TopFriends would overrun this
-        /// array in the constructor.
+        /// Fixed at five slots, so the constructor shows only the five best friend scores of
+        /// TopFriends.
         /// </summary>
         AvatarTopScore[] avatarFriendsTopScores = new AvatarTopScore[5];
 
@@ -76,6 +76,8 @@ namespace AC
 
             foreach (TopXML item in Main.Leaderboard.TopFriends)
             {
+                // TopFriends is sorted best-first, so the five best fill the slots.
+                if (x >= avatarFriendsTopScores.Length) break;
                 avatarFriendsTopScores[x].Position = new Vector3(-1, 0, item.Distance * -1);
                 avatarFriendsTopScores[x].Distance = item.Distance;
                 avatarFriendsTopScores[x].GamerTag = item.GamerTag;
@@ -403,7 +405,8 @@ namespace AC
 
             for (int i = 0; i < avatarFriendsTopScores.Length; i++)
             {
-                if (avatarFriendsTopScores[i].GamerTag != Gamer.SignedInGamers[GameHelper.ControllingPlayer.Value].Gamertag && 
+                if (avatarFriendsTopScores[i].isVisible &&
+                    avatarFriendsTopScores[i].GamerTag != Gamer.SignedInGamers[GameHelper.ControllingPlayer.Value].Gamertag && 
                     avatarFriendsTopScores[i].Distance > 0 &&
                     player.Position.Z + 15 > (-avatarFriendsTopScores[i].Distance) &&
                     player.Position.Z - 30 < (-avatarFriendsTopScores[i].Distance)
@@ -443,9 +446,9 @@ namespace AC
 
                     if (i > 0)
                     {
-                        // When two neighbouring avatars stand more than one unit apart, the lower
-                        // one is moved to X = -2.
-                        if (avatarTopScore[i].Position.Z - avatarTopScore[i - 1].Position.Z < -1)
+                        // When two neighbouring avatars stand less than one unit apart, the lower
+                        // one is moved to X = -2 so the two do not overlap.
+                        if (avatarTopScore[i].Position.Z - avatarTopScore[i - 1].Position.Z > -1)
                         {
                             avatarTopScore[i - 1].Position = new Vector3(-2, 0, avatarTopScore[i - 1].Position.Z);
                         }

@@ -123,9 +123,10 @@ namespace AC
                 fPos = 0;
             }
 
-            if (fPos > count)
+            // The scroll stops once the last 13 rows fill the window.
+            if (fPos > count - 13)
             {
-                fPos = count;
+                fPos = System.Math.Max(count - 13, 0);
             }
 
             // Turns the scroll position into a 0..1 fraction; with count 50 and fPos 25 it is 0.5.
@@ -145,7 +146,7 @@ namespace AC
             }
 
             // The ladybug slider travels 410 pixels over the full scroll range.
-            scrollY = MathHelper.Lerp(0, 410, curScrollIncrement);
+            scrollY = MathHelper.Lerp(0, 410, fPos / (count - 13));
 
             if (count > 13)
             {

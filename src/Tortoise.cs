@@ -57,12 +57,6 @@ namespace AC
 
         public override void Update(GameTime gameTime)
         {
-            // Both boxes are recomputed every frame from fixed model-space corners, so they follow
-            // the current position and scale. NoSpawnHere is the larger area kept clear around the
-            // tortoise.
-            hitbox = recalculateBoundingBox(new Vector3(-0.7363782F, 0.13999999F, 1.3719752F), new Vector3(0.8527732F, 1.5595374F, -1.3792393F));
-            NoSpawnHere = recalculateBoundingBox(new Vector3(-1.7831423F, -4.7683716E-07F, 3.5293753F), new Vector3(2.0506818F, 4.9211636F, -3.425218F));
-
             // animSpeed scales elapsed ticks, so 1.0 plays at real time.
             long timeElapsed = (long)(animSpeed * (float)gameTime.ElapsedGameTime.Ticks);
 
@@ -75,6 +69,12 @@ namespace AC
                 (MathHelper.ToRadians(Rotation.Y), MathHelper.ToRadians(Rotation.X), MathHelper.ToRadians(Rotation.Z)) *
                 Matrix.CreateScale(Scale) *
                 Matrix.CreateTranslation(Position);
+
+            // Both boxes are recomputed every frame from fixed model-space corners, so they follow
+            // the current position and scale. NoSpawnHere is the larger area kept clear around the
+            // tortoise.
+            hitbox = recalculateBoundingBox(new Vector3(-0.7363782F, 0.13999999F, 1.3719752F), new Vector3(0.8527732F, 1.5595374F, -1.3792393F));
+            NoSpawnHere = recalculateBoundingBox(new Vector3(-1.7831423F, -4.7683716E-07F, 3.5293753F), new Vector3(2.0506818F, 4.9211636F, -3.425218F));
 
             animation.Update(time, true, worldMatrix);
 

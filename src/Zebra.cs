@@ -100,13 +100,6 @@ namespace AC
         }
         public override void Update(GameTime gameTime)
         {
-            // Corner pairs are not in min/max order (the jump box goes from Z 1.37 to -0.48), so
-            // recalculateBoundingBox has to accept corners either way round.
-            jumpHitbox = recalculateBoundingBox(new Vector3(-0.55090046f, 2.3099983f, 1.3666208f), new Vector3(0.71806574f, 2.6486533f, -0.4790175f));
-            rearHitbox = recalculateBoundingBox(new Vector3(-0.43757915f, 2.4699981f, 1.820986f), new Vector3(0.7376852f, 1.8095853f, 1.3816481f));
-            headHitbox = recalculateBoundingBox(new Vector3(-0.49529657f, 2.4599981f, -0.49787354f), new Vector3(0.6561537f, 3.6211696f, -2.1458828f));
-            underHitbox = recalculateBoundingBox(new Vector3(0.7300246f, 1.5099989f, 1.6149712f), new Vector3(-0.6947224f, 1.7661943f, -0.7491753f));
-            NoSpawnHere = recalculateBoundingBox(new Vector3(-1.0209284f, 4.330004f, 4.5797563f), new Vector3(0.9812236f, -0.10672535f, -3.4145057f));   
             // animSpeed scales game time. At 1 a 16.7 ms frame advances the clip 16.7 ms, and at
             // 0.5 only about 8.3 ms. The cast to long drops fractional ticks.
             long ticks = (long)(animSpeed * gameTime.ElapsedGameTime.Ticks);
@@ -115,6 +108,14 @@ namespace AC
             // Scale is applied before rotation here. With a uniform scale this gives the same
             // result as rotating first.
             worldMatrix = Matrix.CreateScale(Scale) * Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(Rotation.Y), MathHelper.ToRadians(Rotation.X), MathHelper.ToRadians(Rotation.Z)) * Matrix.CreateTranslation(Position);
+
+            // Corner pairs are not in min/max order (the jump box goes from Z 1.37 to -0.48), so
+            // recalculateBoundingBox has to accept corners either way round.
+            jumpHitbox = recalculateBoundingBox(new Vector3(-0.55090046f, 2.3099983f, 1.3666208f), new Vector3(0.71806574f, 2.6486533f, -0.4790175f));
+            rearHitbox = recalculateBoundingBox(new Vector3(-0.43757915f, 2.4699981f, 1.820986f), new Vector3(0.7376852f, 1.8095853f, 1.3816481f));
+            headHitbox = recalculateBoundingBox(new Vector3(-0.49529657f, 2.4599981f, -0.49787354f), new Vector3(0.6561537f, 3.6211696f, -2.1458828f));
+            underHitbox = recalculateBoundingBox(new Vector3(0.7300246f, 1.5099989f, 1.6149712f), new Vector3(-0.6947224f, 1.7661943f, -0.7491753f));
+            NoSpawnHere = recalculateBoundingBox(new Vector3(-1.0209284f, 4.330004f, 4.5797563f), new Vector3(0.9812236f, -0.10672535f, -3.4145057f));   
 
             //Update animation
             animation.Update(elapsedTime, true, worldMatrix);

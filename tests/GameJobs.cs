@@ -94,6 +94,26 @@ namespace AC.Tests
         }
 
         [Fact]
+        public void PlayStartsWithMoreFriendScoresSavedThanItShows()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Leaderboard saved = new Leaderboard();
+                saved.Top100 = new List<TopXML>();
+                saved.TopFriends = Enumerable.Range(1, 6).Select(i => new TopXML("Friend" + i, i * 100, null)).ToList();
+                Directory.CreateDirectory(run.Container);
+                using (FileStream file = File.Create(Path.Combine(run.Container, "Top100.xml")))
+                {
+                    new XmlSerializer(typeof(Leaderboard)).Serialize(file, saved);
+                }
+
+                run.BootToMainMenu();
+                run.StartGame();
+                Assert.Equal(6, Main.Leaderboard.TopFriends.Count);
+            }
+        }
+
+        [Fact]
         public void TrialPoleStopsTheFlightAndThePurchaseStaysUnpaid()
         {
             using (GameRun run = new GameRun())
@@ -193,6 +213,12 @@ namespace AC.Tests
 
                 run.Press(Buttons.Y);
                 Assert.True(GameRun.Get<bool>(scores, "showWorldLeaderboard"));
+
+                // Holding the stick down scrolls until the last 13 rows fill the window.
+                GamePad.SetState(PlayerIndex.One, new GamePadState(Vector2.Zero, new Vector2(0, -1), 0, 0));
+                run.Step(180);
+                GamePad.ClearState(PlayerIndex.One);
+                Assert.Equal(Main.Leaderboard.Top100.Count - 13, GameRun.Get<float>(scores, "fPos"));
             }
         }
 

@@ -7,6 +7,7 @@ using LGSE;
 using LGSE.Components;
 using LGSE.Helpers;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -266,6 +267,46 @@ namespace AC.Tests
                 tortoise.Collisions(player, Frame, 1f);
                 Assert.False(tortoise.CollideOnce);
                 Assert.Equal(velocity, player.Velocity);
+            }
+        }
+
+        [Theory]
+        [InlineData("poo", "hitbox", -300f)]
+        [InlineData("elephant", "assBox", -450f)]
+        public void TheHyenaLaughsOnceWhenItPopsUp(string part, string box, float z)
+        {
+            using (GameRun run = new GameRun())
+            {
+                run.BootToMainMenu();
+                GameplayScreen game = run.StartGame();
+                run.Press(Buttons.A);
+                run.Press(Buttons.A);
+                // The flight is moved to the spot instead of flown there; the neck then meets the zone.
+                run.Player.Position = new Vector3(0, 5, z);
+                run.Step(2);
+                BoundingBox target = GameRun.Get<BoundingBox>(GameRun.Get<object>(game, part), box);
+                run.Player.Position += (target.Min + target.Max) / 2 - run.Player.NeckSphere.Center;
+                run.Step(300);
+
+                AudioEngine engine = GameRun.Get<AudioEngine>(run.Game, "engine");
+                Dictionary<string, int> plays = (Dictionary<string, int>)typeof(AudioEngine).GetField("Plays", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(engine);
+                Assert.Equal(1, plays["HyenasLaugh"]);
+            }
+        }
+
+        [Fact]
+        public void TheLevelDrawsItsTreesLayerOverTheBlueTrees()
+        {
+            using (GameRun run = new GameRun())
+            {
+                run.BootToMainMenu();
+                Level level = GameRun.Get<Level>(run.StartGame(), "level");
+                Texture2D trees = GameRun.Get<Texture2D>(level, "trees");
+                trees.SetData(Enumerable.Repeat(Color.Red, trees.Width * trees.Height).ToArray());
+                run.Step(1);
+
+                System.Drawing.Bitmap screen = (System.Drawing.Bitmap)typeof(GraphicsDevice).GetProperty("BackBuffer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(run.Game.GraphicsDevice, null);
+                Assert.Equal(System.Drawing.Color.Red.ToArgb(), screen.GetPixel(640, 300).ToArgb());
             }
         }
 

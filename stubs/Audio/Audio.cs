@@ -1,5 +1,5 @@
 // Stand-in for XNA 3.1 audio (XACT AudioEngine/SoundBank/WaveBank/Cue/AudioCategory and SoundEffect): silent.
-// Keeps cue and category state only. Leaves out real XACT project parsing, 3D audio, cue variables,
+// Keeps cue and category state (and how often each cue was played) only. Leaves out real XACT project parsing, 3D audio, cue variables,
 // per-cue categories (every cue counts as one of the engine's "Default" category) and sound output.
 using System;
 using System.Collections.Generic;
@@ -19,6 +19,7 @@ namespace Microsoft.Xna.Framework.Audio
     public class AudioEngine
     {
         internal readonly Dictionary<string, float> Volumes = new Dictionary<string, float>();
+        internal readonly Dictionary<string, int> Plays = new Dictionary<string, int>();
         internal int StopCount;
 
         public AudioEngine(string settingsFile)
@@ -119,6 +120,9 @@ namespace Microsoft.Xna.Framework.Audio
         {
             played = true;
             playStopCount = engine.StopCount;
+            int plays;
+            engine.Plays.TryGetValue(Name, out plays);
+            engine.Plays[Name] = plays + 1;
         }
 
         public void Stop(AudioStopOptions options)

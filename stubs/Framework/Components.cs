@@ -106,6 +106,14 @@ namespace Microsoft.Xna.Framework
             added(item);
         }
 
+        public bool Remove(IGameComponent item)
+        {
+            lock (items)
+            {
+                return items.Remove(item);
+            }
+        }
+
         /// <summary>A copy of the list, so components may be added while Game walks it.</summary>
         internal List<IGameComponent> Snapshot()
         {
