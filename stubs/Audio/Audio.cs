@@ -1,6 +1,7 @@
 // Stand-in for XNA 3.1 audio (XACT AudioEngine/SoundBank/WaveBank/Cue/AudioCategory and SoundEffect): silent.
-// Keeps cue and category state (and how often each cue was played) only. Leaves out real XACT project parsing, 3D audio, cue variables,
-// per-cue categories (every cue counts as one of the engine's "Default" category) and sound output.
+// Keeps cue and category state (and how often each cue was played) only. Leaves out real XACT project parsing,
+// 3D audio, cue variables, per-cue categories (every cue counts as one of the engine's "Default" category) and
+// sound output.
 using System;
 using System.Collections.Generic;
 using System.IO;
