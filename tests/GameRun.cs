@@ -181,6 +181,9 @@ namespace AC.Tests
             Settings.isRumbleEnabled = true;
             Main.BeginThreadedLoad = false;
             Main.TurnEnded = false;
+            // The bounces draw on the game's Random, and a chain of them can fly on for minutes:
+            // a fixed seed gives every run the same flights.
+            typeof(GameHelper).GetField("Random").SetValue(null, new Random(1));
         }
 
         public void Dispose()
