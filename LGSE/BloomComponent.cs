@@ -22,14 +22,5 @@ namespace LGSE
             : base(game)
         {
         }
-
-        /// <summary>
-        /// Applies the bloom to the frame drawn so far; under the renderer stand-in the frame is
-        /// left as it is.
-        /// </summary>
-        public override void Draw(GameTime gameTime)
-        {
-            base.Draw(gameTime);
-        }
     }
 }

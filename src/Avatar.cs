@@ -100,11 +100,7 @@ namespace AC
                 avatarDescription = AvatarDescription.CreateRandom();
             }
 
-            if (avatarRenderer != null)
-            {
-                avatarRenderer.Dispose();
-            }
-            avatarRenderer = new AvatarRenderer(avatarDescription);
+            AvatarDescription = avatarDescription;
         }
 
         public void LoadContent(ContentManager content)
@@ -174,11 +170,7 @@ namespace AC
         public void ChangeAvatar()
         {
             avatarDescription = AvatarDescription.CreateRandom();
-            if (avatarRenderer != null)
-            {
-                avatarRenderer.Dispose();
-            }
-            avatarRenderer = new AvatarRenderer(avatarDescription);
+            AvatarDescription = avatarDescription;
         }
 
         public void Unload()

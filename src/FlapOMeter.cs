@@ -16,7 +16,7 @@ namespace AC
         /// <summary>
         /// Set by an A press while flying; the next Update spends one flap and clears it.
         /// </summary>
-        public bool isAPressed { set { aPressed = value; } }
+        public bool isAPressed { get; set; }
 
         #endregion
         public float Power
@@ -24,8 +24,6 @@ namespace AC
             get;
             set;
         }
-
-        bool aPressed;
 
         Texture2D flapBackground;
         Texture2D flapBar;
@@ -44,11 +42,11 @@ namespace AC
 
         public void Update(GameTime gameTime)
         {
-            if (aPressed && Power > 0)
+            if (isAPressed && Power > 0)
             {
                 Power -= 1;
             }
-            aPressed = false;
+            isAPressed = false;
         }
 
         public void Draw(GameTime gameTime, SpriteBatch spriteBatch)

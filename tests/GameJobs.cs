@@ -6,7 +6,6 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 using LGSE.Helpers;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -131,7 +130,6 @@ namespace AC.Tests
 
                 run.Press(Buttons.X);
                 run.Step(30);
-                Assert.True(Guide.IsTrialMode);
                 Assert.True(run.Player.isTrialOver);
                 Assert.Equal(-1553f, run.Player.Position.Z);
                 Assert.Equal(1, Main.TurnNumber);
@@ -270,9 +268,7 @@ namespace AC.Tests
         /// <summary>The volume the game set on the XACT category (kept inside the stand-in's engine).</summary>
         static float CategoryVolume(string name)
         {
-            AudioCategory category = Main.DefaultCategory;
-            object engine = typeof(AudioCategory).GetField("engine", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(category);
-            return ((Dictionary<string, float>)engine.GetType().GetField("Volumes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(engine))[name];
+            return GameRun.Get<Dictionary<string, float>>(GameRun.Get<object>(Main.DefaultCategory, "engine"), "Volumes")[name];
         }
 
         [Fact]

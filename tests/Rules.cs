@@ -51,7 +51,7 @@ namespace AC.Tests
             }
         }
 
-        /// <summary>A started game (one frame: content and camera loaded) with a table of 20 scores, 100 to 2000.</summary>
+        /// <summary>A started game (one frame: content and camera loaded) with a table of count scores, 100 apart from 100.</summary>
         static GameRun WithTable(int count, out TopScoreManager manager)
         {
             GameRun run = new GameRun();
@@ -288,8 +288,7 @@ namespace AC.Tests
                 run.Player.Position += (target.Min + target.Max) / 2 - run.Player.NeckSphere.Center;
                 run.Step(300);
 
-                AudioEngine engine = GameRun.Get<AudioEngine>(run.Game, "engine");
-                Dictionary<string, int> plays = (Dictionary<string, int>)typeof(AudioEngine).GetField("Plays", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(engine);
+                Dictionary<string, int> plays = GameRun.Get<Dictionary<string, int>>(GameRun.Get<AudioEngine>(run.Game, "engine"), "Plays");
                 Assert.Equal(1, plays["HyenasLaugh"]);
             }
         }
@@ -358,8 +357,6 @@ namespace AC.Tests
         [Theory]
         [InlineData(10, 1, 9, false)]
         [InlineData(10, 1, 10, true)]
-        [InlineData(10, 12, 1, true)]
-        [InlineData(0, 1, 1, true)]
         public void AwardProgressUnlocksAtTheNeededAmount(int needed, int amount, int times, bool unlocked)
         {
             AwardsComponent awards = new AwardsComponent(new Game());

@@ -45,8 +45,7 @@ namespace LGSE.Components
         }
 
         /// <summary>
-        /// Loads the textures of awards that do not have one yet, including awards added after
-        /// LoadContent.
+        /// Loads the textures of awards that do not have one yet.
         /// </summary>
         void LoadTextures()
         {
@@ -146,11 +145,10 @@ namespace LGSE.Components
         }
 
         /// <summary>
-        /// Loads late awards' textures and times the unlock notice at the head of the queue.
+        /// Times the unlock notice at the head of the queue.
         /// </summary>
         public override void Update(GameTime gameTime)
         {
-            LoadTextures();
             if (toasts.Count > 0)
             {
                 toastTime += gameTime.ElapsedGameTime;

@@ -22,9 +22,13 @@ namespace LGSE.Helpers
             float transitionDelta;
 
             if (time == TimeSpan.Zero)
+            {
                 transitionDelta = 1;
+            }
             else
+            {
                 transitionDelta = (float)(gameTime.ElapsedGameTime.TotalMilliseconds / time.TotalMilliseconds);
+            }
 
             TransitionPosition += transitionDelta * direction;
 

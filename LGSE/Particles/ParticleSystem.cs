@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
+using LGSE.Helpers;
 
 namespace LGSE.Particles
 {
@@ -17,8 +18,6 @@ namespace LGSE.Particles
     /// </summary>
     public abstract class ParticleSystem : DrawableGameComponent
     {
-        static readonly Random random = new Random();
-
         ParticleSettings settings = new ParticleSettings();
         ContentManager content;
         /// <summary>
@@ -73,7 +72,7 @@ namespace LGSE.Particles
             {
                 return;
             }
-            float lifetime = (float)settings.Duration.TotalSeconds / (1 + (float)random.NextDouble() * settings.DurationRandomness);
+            float lifetime = (float)settings.Duration.TotalSeconds / (1 + (float)GameHelper.Random.NextDouble() * settings.DurationRandomness);
             retireTimes.Add(currentTime + lifetime);
         }
 

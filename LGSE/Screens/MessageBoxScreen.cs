@@ -7,7 +7,7 @@ namespace LGSE.Screens
 {
     /// <summary>
     /// A popup that darkens the screens below and asks a question in a box. A or Start raises
-    /// Accepted, B or Back raises Cancelled; either closes it.
+    /// Accepted; either that or B or Back closes it.
     /// </summary>
     public class MessageBoxScreen : GameScreen
     {
@@ -30,11 +30,6 @@ namespace LGSE.Screens
         public event EventHandler<PlayerIndexEventArgs> Accepted;
 
         /// <summary>
-        /// Raised when the player cancels the box.
-        /// </summary>
-        public event EventHandler<PlayerIndexEventArgs> Cancelled;
-
-        /// <summary>
         /// Accepts or cancels for the controlling player (any player when it is null).
         /// </summary>
         public override void HandleInput(GameTime gameTime, InputState input)
@@ -52,11 +47,6 @@ namespace LGSE.Screens
             }
             else if (input.IsMenuCancel(ControllingPlayer, out playerIndex))
             {
-                if (Cancelled != null)
-                {
-                    Cancelled(this, new PlayerIndexEventArgs(playerIndex));
-                }
-
                 ExitScreen();
             }
         }
