@@ -1,7 +1,7 @@
 // Stand-in for XNA 3.1 audio (XACT AudioEngine/SoundBank/WaveBank/Cue/AudioCategory and SoundEffect): silent.
-// Keeps cue and category state (and how often each cue was played) only. Leaves out real XACT project parsing,
-// 3D audio, cue variables, per-cue categories (every cue counts as one of the engine's "Default" category) and
-// sound output.
+// Keeps the category volumes and how often each cue was played only. Leaves out real XACT project parsing,
+// 3D audio, cue variables, cue state (IsPlaying) and stopping a cue, per-cue categories (every cue counts as
+// one of the engine's "Default" category) and sound output.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,7 +21,6 @@ namespace Microsoft.Xna.Framework.Audio
     {
         internal readonly Dictionary<string, float> Volumes = new Dictionary<string, float>();
         internal readonly Dictionary<string, int> Plays = new Dictionary<string, int>();
-        internal int StopCount;
 
         public AudioEngine(string settingsFile)
         {
@@ -41,7 +40,7 @@ namespace Microsoft.Xna.Framework.Audio
         }
     }
 
-    /// <summary>Named group of cues; volume and stop go to the owning engine.</summary>
+    /// <summary>Named group of cues; its volume goes to the owning engine.</summary>
     public struct AudioCategory
     {
         private readonly AudioEngine engine;
@@ -53,10 +52,9 @@ namespace Microsoft.Xna.Framework.Audio
             this.name = name;
         }
 
-        /// <summary>Stops every cue of the engine that is playing now.</summary>
+        /// <summary>Stops the category's cues: nothing to stop here, as cues are silent and keep no state.</summary>
         public void Stop(AudioStopOptions options)
         {
-            engine.StopCount++;
         }
 
         public void SetVolume(float volume)
@@ -100,12 +98,10 @@ namespace Microsoft.Xna.Framework.Audio
         }
     }
 
-    /// <summary>A silent cue: playing from Play until Stop or until its category is stopped.</summary>
+    /// <summary>A silent cue; Play only counts the play in the engine.</summary>
     public class Cue
     {
         private readonly AudioEngine engine;
-        private bool played;
-        private int playStopCount;
 
         internal Cue(AudioEngine engine, string name)
         {
@@ -115,20 +111,11 @@ namespace Microsoft.Xna.Framework.Audio
 
         public string Name { get; private set; }
 
-        public bool IsPlaying { get { return played && playStopCount == engine.StopCount; } }
-
         public void Play()
         {
-            played = true;
-            playStopCount = engine.StopCount;
             int plays;
             engine.Plays.TryGetValue(Name, out plays);
             engine.Plays[Name] = plays + 1;
-        }
-
-        public void Stop(AudioStopOptions options)
-        {
-            played = false;
         }
     }
 
@@ -139,18 +126,10 @@ namespace Microsoft.Xna.Framework.Audio
         {
         }
 
-        /// <summary>Returns the (silent) playing instance, as 3.x does.</summary>
-        public SoundEffectInstance Play()
+        /// <summary>Plays nothing; returns true (played), as 3.1's Play does on success.</summary>
+        public bool Play()
         {
-            return new SoundEffectInstance();
-        }
-    }
-
-    /// <summary>One play of a sound effect; nothing to control here.</summary>
-    public sealed class SoundEffectInstance
-    {
-        internal SoundEffectInstance()
-        {
+            return true;
         }
     }
 }

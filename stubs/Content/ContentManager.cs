@@ -6,7 +6,6 @@
 // the one-argument constructor, ServiceProvider, shared resources and Dispose.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -67,13 +66,13 @@ namespace Microsoft.Xna.Framework.Content
             }
             if (type == typeof(Song))
             {
-                return new Song(assetName, Need(assetName, path, ".wav"));
+                return new Song(Need(assetName, path, ".wav"));
             }
             if (type == typeof(Model))
             {
                 return ReadModel(XDocument.Load(Need(assetName, path, ".xml")).Root);
             }
-            return ContentReaders.Read(type, path);
+            return ContentReaders.Read(type, Need(assetName, path, ".xml"));
         }
 
         private static string Need(string assetName, string path, string extension)
@@ -99,9 +98,7 @@ namespace Microsoft.Xna.Framework.Content
             {
                 string name = (string)element.Attribute("Name");
                 int parent = (int?)element.Attribute("Parent") ?? -1;
-                Vector3 rotation = Triple(element.Attribute("Rotation"));
-                Matrix transform = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(rotation.X), MathHelper.ToRadians(rotation.Y),
-                    MathHelper.ToRadians(rotation.Z)) * Matrix.CreateTranslation(Triple(element.Attribute("Translation")));
+                Matrix transform = ContentReaders.ReadTransform(element);
                 bones.Add(new ModelBone(bones.Count, parent < 0 ? null : bones[parent], transform));
                 names.Add(name);
                 parents.Add(parent);
@@ -113,17 +110,6 @@ namespace Microsoft.Xna.Framework.Content
             Model model = new Model(bones, meshes);
             model.Tag = skinning;
             return model;
-        }
-
-        private static Vector3 Triple(XAttribute attribute)
-        {
-            if (attribute == null)
-            {
-                return new Vector3();
-            }
-            float[] v = attribute.Value.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)
-                .Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
-            return new Vector3(v[0], v[1], v[2]);
         }
 
         /// <summary>Drops every cached asset, disposing those that can be.</summary>

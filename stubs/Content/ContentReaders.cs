@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using SkinnedModel;
@@ -15,14 +14,9 @@ namespace Microsoft.Xna.Framework.Content
     /// <summary>Readers the ContentManager calls for types it does not read itself.</summary>
     internal static class ContentReaders
     {
-        /// <summary>Reads &lt;path&gt;.xml as SkinnedSphere[] or CustomAvatarAnimationData.</summary>
-        internal static object Read(Type type, string pathWithoutExtension)
+        /// <summary>Reads an existing .xml file as SkinnedSphere[] or CustomAvatarAnimationData.</summary>
+        internal static object Read(Type type, string file)
         {
-            string file = pathWithoutExtension + ".xml";
-            if (!File.Exists(file))
-            {
-                throw new ContentLoadException("Content file not found: " + file);
-            }
             XElement root = XDocument.Load(file).Root;
             if (type == typeof(SkinnedSphere[]))
             {
@@ -35,10 +29,8 @@ namespace Microsoft.Xna.Framework.Content
             }
             if (type == typeof(CustomAvatarAnimationData))
             {
-                List<CustomAvatarAnimation.Keyframe> keys = root.Elements("Key")
-                    .Select(e => new CustomAvatarAnimation.Keyframe((int)e.Attribute("Bone"), ReadTime(e, "Time"), ReadTransform(e)))
-                    .OrderBy(k => k.Time).ToList();
-                return new CustomAvatarAnimationData((string)root.Attribute("Name"), ReadTime(root, "Length"), keys);
+                return new CustomAvatarAnimationData((string)root.Attribute("Name"), ReadTime(root, "Length"),
+                    ReadKeyframes(root));
             }
             throw new ContentLoadException("No reader for content type " + type.FullName + ": " + file);
         }
@@ -53,10 +45,8 @@ namespace Microsoft.Xna.Framework.Content
             Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
             foreach (XElement clip in modelRoot.Elements("Clip"))
             {
-                List<SkinnedModel.Keyframe> keys = clip.Elements("Key")
-                    .Select(e => new SkinnedModel.Keyframe((int)e.Attribute("Bone"), ReadTime(e, "Time"), ReadTransform(e)))
-                    .OrderBy(k => k.Time).ToList();
-                clips[(string)clip.Attribute("Name")] = new AnimationClip(ReadTime(clip, "Duration"), keys);
+                clips[(string)clip.Attribute("Name")] = new AnimationClip(ReadTime(clip, "Duration"),
+                    ReadKeyframes(clip));
             }
             List<Matrix> absolute = new List<Matrix>();
             Dictionary<string, int> boneIndices = new Dictionary<string, int>();
@@ -66,6 +56,14 @@ namespace Microsoft.Xna.Framework.Content
                 boneIndices[boneNames[i]] = i;
             }
             return new SkinningData(clips, bindPose, absolute.Select(m => Matrix.Invert(m)).ToList(), parents, boneIndices);
+        }
+
+        /// <summary>The &lt;Key Bone Time Rotation Translation&gt; children, sorted by time.</summary>
+        private static List<Keyframe> ReadKeyframes(XElement parent)
+        {
+            return parent.Elements("Key")
+                .Select(e => new Keyframe((int)e.Attribute("Bone"), ReadTime(e, "Time"), ReadTransform(e)))
+                .OrderBy(k => k.Time).ToList();
         }
 
         private static float ReadFloat(XElement e, string name)
@@ -78,8 +76,8 @@ namespace Microsoft.Xna.Framework.Content
             return TimeSpan.FromSeconds(double.Parse((string)e.Attribute(name), CultureInfo.InvariantCulture));
         }
 
-        /// <summary>Rotation "yaw pitch roll" (degrees) then Translation "x y z"; both optional.</summary>
-        private static Matrix ReadTransform(XElement e)
+        /// <summary>Rotation "yaw pitch roll" (degrees) then Translation "x y z" of a key or bone; both optional.</summary>
+        internal static Matrix ReadTransform(XElement e)
         {
             float[] r = ReadVector(e, "Rotation");
             float[] t = ReadVector(e, "Translation");
@@ -90,7 +88,7 @@ namespace Microsoft.Xna.Framework.Content
         private static float[] ReadVector(XElement e, string name)
         {
             string text = (string)e.Attribute(name) ?? "0 0 0";
-            return text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)
+            return text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)
                 .Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
         }
     }

@@ -1,30 +1,16 @@
 // Stand-in for the CustomAvatarAnimation library (custom avatar animation sample): animation data loaded from
-// content and a keyframe player over the 71 avatar bones. Written from its callers. Leaves out keyframe
+// content and a keyframe player over the 71 avatar bones. Written from its callers. Its keyframes are
+// SkinnedModel.Keyframe (the same shape; here each transform is relative to the bind pose). Leaves out keyframe
 // interpolation (each key holds until the next) and the content pipeline processor.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using SkinnedModel;
 
 namespace CustomAvatarAnimation
 {
-    /// <summary>A bone's transform (relative to the bind pose) from a point in time.</summary>
-    public class Keyframe
-    {
-        public Keyframe(int bone, TimeSpan time, Matrix transform)
-        {
-            Bone = bone;
-            Time = time;
-            Transform = transform;
-        }
-
-        public int Bone { get; private set; }
-
-        public TimeSpan Time { get; private set; }
-
-        public Matrix Transform { get; private set; }
-    }
-
     /// <summary>A custom avatar animation as loaded from content (keyframes sorted by time).</summary>
     public class CustomAvatarAnimationData
     {
@@ -45,10 +31,9 @@ namespace CustomAvatarAnimation
     /// <summary>Plays a custom animation; every bone starts at identity (the bind pose).</summary>
     public class CustomAvatarAnimationPlayer
     {
-        private const int BoneCount = 71;
         private readonly TimeSpan length;
         private readonly List<Keyframe> keyframes;
-        private readonly Matrix[] bones = new Matrix[BoneCount];
+        private readonly Matrix[] bones = new Matrix[AvatarSkeleton.BoneCount];
         private TimeSpan currentTime;
         private int currentKeyframe;
 
@@ -89,7 +74,7 @@ namespace CustomAvatarAnimation
         private void Restart()
         {
             currentKeyframe = 0;
-            for (int i = 0; i < BoneCount; i++)
+            for (int i = 0; i < bones.Length; i++)
             {
                 bones[i] = Matrix.Identity;
             }

@@ -1,7 +1,8 @@
 // Stand-in for XNA 3.1 IGameComponent, GameComponent, DrawableGameComponent, GameComponentCollection and
-// GameServiceContainer (Microsoft.Xna.Framework). Leaves out IUpdateable/IDrawable, the changed/added events,
-// the Disposed events and RemoveService; the collection is a thread-safe list with only Add (no Remove, Count,
-// indexer or enumeration: nothing uses them).
+// GameServiceContainer (Microsoft.Xna.Framework). Leaves out IUpdateable/IDrawable, GameComponent's Enabled and
+// UpdateOrder (every component updates, in the order added), the changed/added events, the Disposed events and
+// RemoveService; the collection is a thread-safe list with only Add and Remove (no Count, indexer or
+// enumeration: nothing uses them).
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework.Graphics;
@@ -14,18 +15,15 @@ namespace Microsoft.Xna.Framework
         void Initialize();
     }
 
-    /// <summary>Updatable part of a game, updated by Game.Update in UpdateOrder while Enabled.</summary>
+    /// <summary>Updatable part of a game, updated by Game.Update in the order the components were added.</summary>
     public class GameComponent : IGameComponent, IDisposable
     {
         public GameComponent(Game game)
         {
             Game = game;
-            Enabled = true;
         }
 
         public Game Game { get; private set; }
-        public bool Enabled { get; set; }
-        public int UpdateOrder { get; set; }
 
         public virtual void Initialize()
         {

@@ -29,7 +29,6 @@ namespace Microsoft.Xna.Framework
         private bool started;
         private bool exitRequested;
         private TimeSpan totalGameTime;
-        private TimeSpan totalRealTime;
         private GameTime lastTime = new GameTime();
         internal GraphicsDeviceManager graphicsManager;
 
@@ -90,16 +89,12 @@ namespace Microsoft.Xna.Framework
         {
         }
 
-        /// <summary>Updates the enabled components in UpdateOrder (ties keep the order they were added in).</summary>
+        /// <summary>Updates the components in the order they were added.</summary>
         protected virtual void Update(GameTime gameTime)
         {
-            IEnumerable<GameComponent> updateable = Components.Snapshot().OfType<GameComponent>().OrderBy(c => c.UpdateOrder);
-            foreach (GameComponent component in updateable)
+            foreach (GameComponent component in Components.Snapshot().OfType<GameComponent>())
             {
-                if (component.Enabled)
-                {
-                    component.Update(gameTime);
-                }
+                component.Update(gameTime);
             }
         }
 
@@ -148,7 +143,7 @@ namespace Microsoft.Xna.Framework
                     {
                         pending -= Step;
                         steps++;
-                        Tick(now);
+                        Tick();
                     }
                     if (pending >= Step)
                     {
@@ -171,7 +166,7 @@ namespace Microsoft.Xna.Framework
         public void RunOneFrame()
         {
             EnsureStarted();
-            Tick(totalRealTime + Step);
+            Tick();
             Draw(lastTime);
         }
 
@@ -194,12 +189,11 @@ namespace Microsoft.Xna.Framework
             }
         }
 
-        private void Tick(TimeSpan realNow)
+        private void Tick()
         {
             Guide.Pump();
             totalGameTime += Step;
-            lastTime = new GameTime(realNow, realNow - totalRealTime, totalGameTime, Step);
-            totalRealTime = realNow;
+            lastTime = new GameTime(TimeSpan.Zero, TimeSpan.Zero, totalGameTime, Step);
             Update(lastTime);
         }
 

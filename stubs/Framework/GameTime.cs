@@ -1,4 +1,5 @@
-// Stand-in for XNA 3.1 GameTime and PlayerIndex (Microsoft.Xna.Framework). Leaves out IsRunningSlowly.
+// Stand-in for XNA 3.1 GameTime and PlayerIndex (Microsoft.Xna.Framework). Leaves out IsRunningSlowly and the
+// real-clock times (ElapsedRealTime, TotalRealTime: nothing reads them; the constructor takes and drops them).
 using System;
 
 namespace Microsoft.Xna.Framework
@@ -12,7 +13,7 @@ namespace Microsoft.Xna.Framework
         Four = 3
     }
 
-    /// <summary>Game-clock and real-clock times of one Update or Draw call.</summary>
+    /// <summary>Game-clock times of one Update or Draw call.</summary>
     public class GameTime
     {
         public GameTime()
@@ -21,15 +22,11 @@ namespace Microsoft.Xna.Framework
 
         public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime)
         {
-            TotalRealTime = totalRealTime;
-            ElapsedRealTime = elapsedRealTime;
             TotalGameTime = totalGameTime;
             ElapsedGameTime = elapsedGameTime;
         }
 
         public TimeSpan ElapsedGameTime { get; private set; }
         public TimeSpan TotalGameTime { get; private set; }
-        public TimeSpan ElapsedRealTime { get; private set; }
-        public TimeSpan TotalRealTime { get; private set; }
     }
 }

@@ -49,8 +49,6 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public byte[] Description { get; private set; }
 
-        public AvatarBodyType BodyType { get { return (AvatarBodyType)(Description[0] & 1); } }
-
         public static AvatarDescription CreateRandom()
         {
             lock (random)

@@ -1,6 +1,6 @@
 // Stand-in for XNA 3.1 gamer services (sign-in): one non-guest profile signed in to LIVE on pad One, its
 // gamertag from env XNA_GAMERTAG (default "Player1"); env XNA_SIGNED_OUT=1 leaves everyone signed out.
-// Leaves out real profiles, presence, friends (the list is empty), achievements and the LIVE service.
+// Leaves out real profiles, presence, privileges, friends (the list is empty), achievements and the LIVE service.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -83,7 +83,6 @@ namespace Microsoft.Xna.Framework.GamerServices
         {
             PlayerIndex = playerIndex;
             Avatar = AvatarDescription.CreateRandom();
-            Privileges = new GamerPrivileges();
         }
 
         public PlayerIndex PlayerIndex { get; private set; }
@@ -94,14 +93,12 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public AvatarDescription Avatar { get; private set; }
 
-        public GamerPrivileges Privileges { get; private set; }
-
-        /// <summary>The profile; its picture is a blank 64x64 texture.</summary>
+        /// <summary>The profile; its picture is a blank 64x64 texture (a texture needs no device here).</summary>
         public GamerProfile GetProfile()
         {
             if (profile == null)
             {
-                profile = new GamerProfile(new Texture2D(GamerServicesComponent.RunningGame.GraphicsDevice, 64, 64));
+                profile = new GamerProfile(new Texture2D(null, 64, 64));
             }
             return profile;
         }
@@ -111,16 +108,6 @@ namespace Microsoft.Xna.Framework.GamerServices
         {
             return new FriendCollection(new List<FriendGamer>());
         }
-    }
-
-    /// <summary>What the profile may do on LIVE (everything, here).</summary>
-    public class GamerPrivileges
-    {
-        internal GamerPrivileges()
-        {
-        }
-
-        public bool AllowPurchaseContent { get { return true; } }
     }
 
     /// <summary>Profile data of a signed-in gamer.</summary>
@@ -155,14 +142,11 @@ namespace Microsoft.Xna.Framework.GamerServices
     {
     }
 
-    /// <summary>Keeps gamer services running; here it only remembers the game (for the graphics device).</summary>
+    /// <summary>Keeps gamer services running; here it does nothing.</summary>
     public class GamerServicesComponent : GameComponent
     {
-        internal static Game RunningGame;
-
         public GamerServicesComponent(Game game) : base(game)
         {
-            RunningGame = game;
         }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the XNA 3.1 Guide (system UI): every call opens it and it closes on the next game-thread tick,
-// completing its callback there (Game.Update calls Pump). Trial mode answers SimulateTrialMode (default true:
+// completing its callback there (Game.Tick calls Pump). Trial mode answers SimulateTrialMode (default true:
 // the billing stand-in answers "unpaid", and the marketplace never changes that). Leaves out any real UI:
-// the message box answers its focus button, the storage selector picks the one device, sign-in changes nobody.
+// the message box just closes (no EndShowMessageBox: nothing reads the button), the storage selector picks the
+// one device (only the overload with a PlayerIndex), sign-in changes nobody.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -67,21 +68,10 @@ namespace Microsoft.Xna.Framework.GamerServices
         public static IAsyncResult BeginShowMessageBox(string title, string text, IEnumerable<string> buttons,
             int focusButton, MessageBoxIcon icon, AsyncCallback callback, object state)
         {
-            return Open(callback, state, (int?)focusButton);
-        }
-
-        /// <summary>The button chosen: the focus button.</summary>
-        public static int? EndShowMessageBox(IAsyncResult result)
-        {
-            return (int?)((GuideResult)result).Result;
+            return Open(callback, state, null);
         }
 
         public static IAsyncResult BeginShowStorageDeviceSelector(PlayerIndex player, AsyncCallback callback, object state)
-        {
-            return Open(callback, state, new StorageDevice());
-        }
-
-        public static IAsyncResult BeginShowStorageDeviceSelector(AsyncCallback callback, object state)
         {
             return Open(callback, state, new StorageDevice());
         }
@@ -105,7 +95,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         /// <summary>
-        /// Called by Game at the start of each Update: closes what was opened on an earlier tick and runs its callback.
+        /// Called by Game.Tick before each Update: closes what was opened on an earlier tick and runs its callback.
         /// A profile signs out through the Guide, so the Guide shows for the tick in which pad One's sign-out is seen.
         /// </summary>
         internal static void Pump()

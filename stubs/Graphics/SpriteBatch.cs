@@ -1,8 +1,8 @@
 // Stand-in for XNA 3.1 SpriteBatch and SpriteEffects (Microsoft.Xna.Framework.Graphics), drawn at once with
 // System.Drawing into the device's current target (the same order Begin()'s deferred mode gives). Honours
 // position, destination and source rectangles, colour (alpha and tint, applied to a cached copy of the source),
-// rotation, origin and scale. Leaves out the Begin overloads with blend/sort/state modes or a transform (only Begin() is used),
-// flips, layer-depth sorting, Dispose and the GraphicsDevice property.
+// rotation, origin and scale. Leaves out the Begin overloads with blend/sort/state modes or a transform (only
+// Begin() is used), flips, layer-depth sorting, Dispose and the GraphicsDevice property.
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;

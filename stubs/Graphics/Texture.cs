@@ -54,7 +54,7 @@ namespace Microsoft.Xna.Framework.Graphics
             int[] argb = new int[Width * Height];
             for (int i = 0; i < argb.Length; i++)
             {
-                argb[i] = (colors[i].A << 24) | (colors[i].R << 16) | (colors[i].G << 8) | colors[i].B;
+                argb[i] = Argb(colors[i]);
             }
             BitmapData bits = Bitmap.LockBits(new System.Drawing.Rectangle(0, 0, Width, Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
             Marshal.Copy(argb, 0, bits.Scan0, argb.Length);
@@ -69,7 +69,7 @@ namespace Microsoft.Xna.Framework.Graphics
         /// </summary>
         internal Bitmap Tinted(Rectangle source, Color color)
         {
-            int key = (color.A << 24) | (color.R << 16) | (color.G << 8) | color.B;
+            int key = Argb(color);
             if (tintCurrent && key == tintKey && source.X == tintSource.X && source.Y == tintSource.Y
                 && source.Width == tintSource.Width && source.Height == tintSource.Height)
             {
@@ -106,6 +106,12 @@ namespace Microsoft.Xna.Framework.Graphics
         internal void Changed()
         {
             tintCurrent = false;
+        }
+
+        /// <summary>The colour as a 32bpp ARGB pixel.</summary>
+        private static int Argb(Color color)
+        {
+            return (color.A << 24) | (color.R << 16) | (color.G << 8) | color.B;
         }
 
         private static byte[] Scale(byte factor)

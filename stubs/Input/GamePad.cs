@@ -2,8 +2,9 @@
 // GamePadThumbSticks. Pad One is the keyboard of the game window (A=Space, B=Backspace, X=X, Y=Y, Start=Enter,
 // Back=Escape, D-pad=arrows, shoulders=Q/E, left stick=W/A/S/D, right stick=I/J/K/L); the other pads are
 // disconnected. Test hooks: GamePad.SetState/ClearState. Leaves out Keyboard, Mouse, dead zones, capabilities,
-// PacketNumber, IsButtonUp, ButtonState with GamePadButtons/DPad/Triggers, and the trigger, stick-click and
-// Guide buttons (nothing reads them; the keyboard has no triggers).
+// PacketNumber, IsButtonUp, ButtonState with GamePadButtons/DPad/Triggers, the trigger, stick-click and Guide
+// buttons, and stick directions as buttons except left stick up/down (nothing reads them; the keyboard has no
+// triggers).
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
@@ -12,7 +13,7 @@ using WinKeys = System.Windows.Forms.Keys;
 
 namespace Microsoft.Xna.Framework.Input
 {
-    /// <summary>Pad buttons as flags, including the stick directions read as buttons.</summary>
+    /// <summary>Pad buttons as flags, including the left stick's up and down read as buttons.</summary>
     [Flags]
     public enum Buttons
     {
@@ -28,14 +29,8 @@ namespace Microsoft.Xna.Framework.Input
         B = 8192,
         X = 16384,
         Y = 32768,
-        LeftThumbstickLeft = 2097152,
-        RightThumbstickUp = 16777216,
-        RightThumbstickDown = 33554432,
-        RightThumbstickRight = 67108864,
-        RightThumbstickLeft = 134217728,
         LeftThumbstickUp = 268435456,
-        LeftThumbstickDown = 536870912,
-        LeftThumbstickRight = 1073741824
+        LeftThumbstickDown = 536870912
     }
 
     /// <summary>Stick positions, -1..1 each way (Y up).</summary>
@@ -65,21 +60,17 @@ namespace Microsoft.Xna.Framework.Input
             {
                 pressed |= button;
             }
-            pressed |= Direction(leftThumbStick, PadButtons.LeftThumbstickLeft, PadButtons.LeftThumbstickRight, PadButtons.LeftThumbstickDown, PadButtons.LeftThumbstickUp);
-            pressed |= Direction(rightThumbStick, PadButtons.RightThumbstickLeft, PadButtons.RightThumbstickRight, PadButtons.RightThumbstickDown, PadButtons.RightThumbstickUp);
+            if (leftThumbStick.Y < -Threshold)
+            {
+                pressed |= PadButtons.LeftThumbstickDown;
+            }
+            if (leftThumbStick.Y > Threshold)
+            {
+                pressed |= PadButtons.LeftThumbstickUp;
+            }
             this.buttons = pressed;
             thumbSticks = new GamePadThumbSticks(leftThumbStick, rightThumbStick);
             isConnected = true;
-        }
-
-        private static PadButtons Direction(Vector2 stick, PadButtons left, PadButtons right, PadButtons down, PadButtons up)
-        {
-            PadButtons result = 0;
-            if (stick.X < -Threshold) result |= left;
-            if (stick.X > Threshold) result |= right;
-            if (stick.Y < -Threshold) result |= down;
-            if (stick.Y > Threshold) result |= up;
-            return result;
         }
 
         public bool IsConnected { get { return isConnected; } }

@@ -13,12 +13,9 @@ namespace Microsoft.Xna.Framework.Media
     /// <summary>A song loaded by the ContentManager from a .wav.</summary>
     public sealed class Song
     {
-        internal Song(string name, string path)
+        internal Song(string path)
         {
-            Name = name;
         }
-
-        public string Name { get; private set; }
     }
 
     /// <summary>Silent music player that keeps state, volume and repeat flag.</summary>

@@ -85,8 +85,6 @@ namespace Microsoft.Xna.Framework.Net
 
         public GamerCollection<LocalNetworkGamer> LocalGamers { get; private set; }
 
-        public bool IsDisposed { get; private set; }
-
         public static NetworkSession Create(NetworkSessionType sessionType, int maxLocalGamers, int maxGamers)
         {
             NetworkSession session = new NetworkSession(sessionType, maxLocalGamers, maxGamers, new List<LocalNetworkGamer>());
@@ -130,7 +128,6 @@ namespace Microsoft.Xna.Framework.Net
             {
                 hosted.Remove(this);
             }
-            IsDisposed = true;
         }
     }
 
@@ -187,8 +184,6 @@ namespace Microsoft.Xna.Framework.Net
         {
         }
 
-        public int Length { get { return (int)BaseStream.Length; } }
-
         internal byte[] TakeData()
         {
             Flush();
@@ -213,11 +208,7 @@ namespace Microsoft.Xna.Framework.Net
 
         public int Length { get { return (int)BaseStream.Length; } }
 
-        public int Position
-        {
-            get { return (int)BaseStream.Position; }
-            set { BaseStream.Position = value; }
-        }
+        public int Position { get { return (int)BaseStream.Position; } }
 
         internal void Load(byte[] data)
         {

@@ -49,7 +49,10 @@ namespace SkinnedModel
         public List<Keyframe> Keyframes { get; private set; }
     }
 
-    /// <summary>A bone's transform (relative to its parent) from a point in time.</summary>
+    /// <summary>
+    /// A bone's transform from a point in time: relative to its parent in a clip, relative to the bind pose in a
+    /// CustomAvatarAnimation.
+    /// </summary>
     public class Keyframe
     {
         public Keyframe(int bone, TimeSpan time, Matrix transform)
@@ -165,11 +168,6 @@ namespace SkinnedModel
                 int parent = skinningData.SkeletonHierarchy[bone];
                 worldTransforms[bone] = boneTransforms[bone] * (parent < 0 ? rootTransform : worldTransforms[parent]);
             }
-        }
-
-        public Matrix[] GetBoneTransforms()
-        {
-            return boneTransforms;
         }
 
         public Matrix[] GetWorldTransforms()

@@ -61,11 +61,9 @@ namespace Microsoft.Xna.Framework.Storage
 
         public string Path { get; private set; }
 
-        public bool IsDisposed { get; private set; }
-
+        /// <summary>Nothing to close: the folder stays as it is.</summary>
         public void Dispose()
         {
-            IsDisposed = true;
         }
     }
 }
