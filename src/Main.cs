@@ -373,8 +373,8 @@ namespace AC
             System.Diagnostics.Trace.WriteLine("Main - LoadHiScores");
             #region TOP100
             String fullFileName;
-            PreLoaded handler = new PreLoaded();
-            handler.PreLoadedList = new List<TopPreLoaded>();
+            PreLoaded preLoaded = new PreLoaded();
+            preLoaded.PreLoadedList = new List<TopPreLoaded>();
             StorageContainer container = null;
             FileStream fileStream = null;
             try
@@ -387,7 +387,7 @@ namespace AC
                     System.Diagnostics.Trace.WriteLine("Loading: " + fullFileName);
                     fileStream = File.Open(fullFileName, FileMode.Open, FileAccess.Read);
                     XmlSerializer serializer = new XmlSerializer(typeof(PreLoaded));
-                    handler = (PreLoaded)serializer.Deserialize(fileStream);
+                    preLoaded = (PreLoaded)serializer.Deserialize(fileStream);
                     fileStream.Close();
                 }
                 else
@@ -398,7 +398,7 @@ namespace AC
                     toppreloaded.Distance = 1500;
                     toppreloaded.GamerTag = "ExampleStudio";
                     toppreloaded.BodyType = AvatarBodyType.Male;
-                    handler.PreLoadedList.Add(toppreloaded);
+                    preLoaded.PreLoadedList.Add(toppreloaded);
                 }
 
 
@@ -488,11 +488,11 @@ namespace AC
 
                     Leaderboard.FriendsBest = new TopXML(Gamer.SignedInGamers[GameHelper.ControllingPlayer.Value].Gamertag, 0, Gamer.SignedInGamers[GameHelper.ControllingPlayer.Value].Avatar.Description);
 
-                    for (int i = 0; i < handler.PreLoadedList.Count; i++)
+                    for (int i = 0; i < preLoaded.PreLoadedList.Count; i++)
                     {
-                        Leaderboard.Top100.Add(new TopXML(handler.PreLoadedList[i].GamerTag, 
-                            handler.PreLoadedList[i].Distance, 
-                            AvatarDescription.CreateRandom(handler.PreLoadedList[i].BodyType).Description));
+                        Leaderboard.Top100.Add(new TopXML(preLoaded.PreLoadedList[i].GamerTag, 
+                            preLoaded.PreLoadedList[i].Distance, 
+                            AvatarDescription.CreateRandom(preLoaded.PreLoadedList[i].BodyType).Description));
                     }
                     Leaderboard.Top100 = Leaderboard.Top100.OrderByDescending(x => x.Distance).ToList();
                     Leaderboard.TopFriends.Add(new TopXML(Gamer.SignedInGamers[GameHelper.ControllingPlayer.Value].Gamertag, 0,
