@@ -393,12 +393,12 @@ namespace AC
                 else
                 {
                     System.Diagnostics.Trace.WriteLine("Unable to find PreLoadedScores.XML, creating a single defualt record instead");
-                    TopPreLoaded toppreloaded = new TopPreLoaded();
+                    TopPreLoaded topPreLoaded = new TopPreLoaded();
                     // Fallback when the bundled file is missing: one entry at distance 1500.
-                    toppreloaded.Distance = 1500;
-                    toppreloaded.GamerTag = "ExampleStudio";
-                    toppreloaded.BodyType = AvatarBodyType.Male;
-                    preLoaded.PreLoadedList.Add(toppreloaded);
+                    topPreLoaded.Distance = 1500;
+                    topPreLoaded.GamerTag = "ExampleStudio";
+                    topPreLoaded.BodyType = AvatarBodyType.Male;
+                    preLoaded.PreLoadedList.Add(topPreLoaded);
                 }
 
 
