@@ -439,23 +439,23 @@ namespace AC
                             gameState = GameState.Flying;
                             flapMeter.isVisible = true;
                             // The smoke offsets form a ring at the cannon mouth, in cannon-local
-                            // space. worldMatrix4 places each point in the world. matrix4 has no Z
-                            // translation because it only rotates the velocity direction.
-                            Matrix worldMatrix4 = Matrix.CreateTranslation(0, -1.3f, -0.2f) * cannon.RotationMatrix() * Matrix.CreateTranslation(new Vector3(0, 0, cannon.Position.Z));
-                            Matrix matrix4 = Matrix.CreateTranslation(0, -1.3f, -0.2f) * cannon.RotationMatrix();
-                            smoke.AddParticle(Vector3.Transform(new Vector3(0, 2.44f, -2.68f), worldMatrix4), Vector3.Transform(new Vector3(0, 0, -2), matrix4));
-                            smoke.AddParticle(Vector3.Transform(new Vector3(-0.32f, 2.32f, -2.68f), worldMatrix4), Vector3.Transform(new Vector3(0, 0, -2), matrix4));
-                            smoke.AddParticle(Vector3.Transform(new Vector3(-0.64f, 2 + 0.08f, -2.68f), worldMatrix4), Vector3.Transform(new Vector3(0, 0, -2), matrix4));
-                            smoke.AddParticle(Vector3.Transform(new Vector3(-0.76f, 1 + 0.72f, -2.68f), worldMatrix4), Vector3.Transform(new Vector3(0, 0, -2), matrix4));
-                            smoke.AddParticle(Vector3.Transform(new Vector3(-0.68f, 1 + 0.32f, -2.68f), worldMatrix4), Vector3.Transform(new Vector3(0, 0, -2), matrix4));
-                            smoke.AddParticle(Vector3.Transform(new Vector3(-0.4f, 1 + 0, -2.68f), worldMatrix4), Vector3.Transform(new Vector3(0, 0, -2), matrix4));
-                            smoke.AddParticle(Vector3.Transform(new Vector3(-0.12f, 0.88f, -2.68f), worldMatrix4), Vector3.Transform(new Vector3(0, 0, -2), matrix4));
-                            smoke.AddParticle(Vector3.Transform(new Vector3(0.2f, 0.88f, -2.68f), worldMatrix4), Vector3.Transform(new Vector3(0, 0, -2), matrix4));
-                            smoke.AddParticle(Vector3.Transform(new Vector3(0.56f, 1 + 0.12f, -2.68f), worldMatrix4), Vector3.Transform(new Vector3(0, 0, -2), matrix4));
-                            smoke.AddParticle(Vector3.Transform(new Vector3(0.72f, 1 + 0.36f, -2.68f), worldMatrix4), Vector3.Transform(new Vector3(0, 0, -2), matrix4));
-                            smoke.AddParticle(Vector3.Transform(new Vector3(0.72f, 1 + 0.76f, -2.68f), worldMatrix4), Vector3.Transform(new Vector3(0, 0, -2), matrix4));
-                            smoke.AddParticle(Vector3.Transform(new Vector3(0.56f, 2 + 0.04f + 0.08f, -2.68f), worldMatrix4), Vector3.Transform(new Vector3(0, 0, -2), matrix4));
-                            smoke.AddParticle(Vector3.Transform(new Vector3(0.32f, 2.36f, -2.68f), worldMatrix4), Vector3.Transform(new Vector3(0, 0, -2), matrix4));
+                            // space. worldMatrix places each point in the world. directionMatrix has no
+                            // Z translation because it only rotates the velocity direction.
+                            Matrix worldMatrix = Matrix.CreateTranslation(0, -1.3f, -0.2f) * cannon.RotationMatrix() * Matrix.CreateTranslation(new Vector3(0, 0, cannon.Position.Z));
+                            Matrix directionMatrix = Matrix.CreateTranslation(0, -1.3f, -0.2f) * cannon.RotationMatrix();
+                            smoke.AddParticle(Vector3.Transform(new Vector3(0, 2.44f, -2.68f), worldMatrix), Vector3.Transform(new Vector3(0, 0, -2), directionMatrix));
+                            smoke.AddParticle(Vector3.Transform(new Vector3(-0.32f, 2.32f, -2.68f), worldMatrix), Vector3.Transform(new Vector3(0, 0, -2), directionMatrix));
+                            smoke.AddParticle(Vector3.Transform(new Vector3(-0.64f, 2 + 0.08f, -2.68f), worldMatrix), Vector3.Transform(new Vector3(0, 0, -2), directionMatrix));
+                            smoke.AddParticle(Vector3.Transform(new Vector3(-0.76f, 1 + 0.72f, -2.68f), worldMatrix), Vector3.Transform(new Vector3(0, 0, -2), directionMatrix));
+                            smoke.AddParticle(Vector3.Transform(new Vector3(-0.68f, 1 + 0.32f, -2.68f), worldMatrix), Vector3.Transform(new Vector3(0, 0, -2), directionMatrix));
+                            smoke.AddParticle(Vector3.Transform(new Vector3(-0.4f, 1 + 0, -2.68f), worldMatrix), Vector3.Transform(new Vector3(0, 0, -2), directionMatrix));
+                            smoke.AddParticle(Vector3.Transform(new Vector3(-0.12f, 0.88f, -2.68f), worldMatrix), Vector3.Transform(new Vector3(0, 0, -2), directionMatrix));
+                            smoke.AddParticle(Vector3.Transform(new Vector3(0.2f, 0.88f, -2.68f), worldMatrix), Vector3.Transform(new Vector3(0, 0, -2), directionMatrix));
+                            smoke.AddParticle(Vector3.Transform(new Vector3(0.56f, 1 + 0.12f, -2.68f), worldMatrix), Vector3.Transform(new Vector3(0, 0, -2), directionMatrix));
+                            smoke.AddParticle(Vector3.Transform(new Vector3(0.72f, 1 + 0.36f, -2.68f), worldMatrix), Vector3.Transform(new Vector3(0, 0, -2), directionMatrix));
+                            smoke.AddParticle(Vector3.Transform(new Vector3(0.72f, 1 + 0.76f, -2.68f), worldMatrix), Vector3.Transform(new Vector3(0, 0, -2), directionMatrix));
+                            smoke.AddParticle(Vector3.Transform(new Vector3(0.56f, 2 + 0.04f + 0.08f, -2.68f), worldMatrix), Vector3.Transform(new Vector3(0, 0, -2), directionMatrix));
+                            smoke.AddParticle(Vector3.Transform(new Vector3(0.32f, 2.36f, -2.68f), worldMatrix), Vector3.Transform(new Vector3(0, 0, -2), directionMatrix));
                             break;
 
                         case GameState.Flying:
