@@ -539,8 +539,8 @@ namespace AC
                 {
                     beatHiScore = true;
                     beatSessionHiScore = true;
-                    Cue break_Record = Main.SoundBank.GetCue("Break_Record");
-                    break_Record.Play();
+                    Cue breakRecord = Main.SoundBank.GetCue("Break_Record");
+                    breakRecord.Play();
                 }
                 
             }
