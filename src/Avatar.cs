@@ -75,7 +75,7 @@ namespace AC
             get;set;
         }
 
-        public BoundingSphere BoundingShere
+        public BoundingSphere BoundingSphere
         {
             get
             {
@@ -83,7 +83,7 @@ namespace AC
             }
         }
 
-        public BoundingSphere NeckSpere
+        public BoundingSphere NeckSphere
         {
             get;set;
         }
@@ -241,7 +241,7 @@ namespace AC
                             // the 0.2 neck sphere. Both are refreshed only during Draw, so they
                             // lag Update by one frame.
                             sphere = new BoundingSphere(bonesWorldSpace[19].Translation, 0.4f);
-                            NeckSpere = new BoundingSphere(bonesWorldSpace[14].Translation, 0.2f);
+                            NeckSphere = new BoundingSphere(bonesWorldSpace[14].Translation, 0.2f);
                         }
                     }
                     catch (Exception ex)

@@ -29,13 +29,13 @@ namespace AC
 
         public BoundingSphere BoundingSphere
         {
-            get { return avatar.BoundingShere; }
+            get { return avatar.BoundingSphere; }
 
         }
 
         public BoundingSphere NeckSphere
         {
-            get { return avatar.NeckSpere; }
+            get { return avatar.NeckSphere; }
         
         }
 
