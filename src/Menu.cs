@@ -27,7 +27,7 @@ namespace AC
         /// each state change.
         /// </summary>
         FadeTimer scrollMenuDown, trans;
-        FadeTimer scaleTimer, introTimer, loadingScaleTimer, loadintFadeTimer;
+        FadeTimer scaleTimer, introTimer, loadingScaleTimer, loadingFadeTimer;
         Vector2 position;
 
         SpriteFont font;
@@ -97,7 +97,7 @@ namespace AC
             introTimer = new FadeTimer();
             scrollStartDown = new FadeTimer();
             gameLoadingFade = new FadeTimer();
-            loadintFadeTimer = new FadeTimer();
+            loadingFadeTimer = new FadeTimer();
             loadingScaleTimer = new FadeTimer();
             facebookFade = new FadeTimer();
             startGame = new FadeTimer();
@@ -239,7 +239,7 @@ namespace AC
                 // Start: the background slides over 2s to (0,-900), and the logo offset moves from
                 // 220 to 320 while fading out. The loading text fades out over 0.5s.
                 case MenuState.Start:
-                    loadintFadeTimer.UpdateTransition(gameTime, TimeSpan.FromSeconds(0.5),
+                    loadingFadeTimer.UpdateTransition(gameTime, TimeSpan.FromSeconds(0.5),
                         1);
                     trans.UpdateTransition(gameTime, start.TransitionTime, 1);
 
@@ -251,7 +251,7 @@ namespace AC
 
                     // 255 minus a value in 0..255 stays within byte range: fully opaque at 0,
                     // transparent at 1.
-                    loadingAlpha = (byte)(255 - MathHelper.SmoothStep(0, 255, loadintFadeTimer.TransitionPosition));
+                    loadingAlpha = (byte)(255 - MathHelper.SmoothStep(0, 255, loadingFadeTimer.TransitionPosition));
 
                     randomMovement.Y = MathHelper.SmoothStep(220, 320, trans.TransitionPosition);
                     avatarLogoAlpha = (byte)(255 - MathHelper.SmoothStep(0, 255, trans.TransitionPosition));
