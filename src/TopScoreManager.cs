@@ -153,7 +153,7 @@ namespace AC
         /// every non-guest local gamer. Packet layout: int 1, gamer tag, distance, avatar
         /// description bytes.
         /// </summary>
-        public void AddScore(string gamerTag, int distance, byte[] avaterDesc, bool sendLive)
+        public void AddScore(string gamerTag, int distance, byte[] avatarDescription, bool sendLive)
         {
             // Online top 100
             AvatarTopScore avatarTop = null;
@@ -185,7 +185,7 @@ namespace AC
                                         Main.LIVE.PacketWriter.Write((int)1);
                                         Main.LIVE.PacketWriter.Write(gamerTag);
                                         Main.LIVE.PacketWriter.Write(distance);
-                                        Main.LIVE.PacketWriter.Write(avaterDesc);
+                                        Main.LIVE.PacketWriter.Write(avatarDescription);
                                         gamer.SendData(Main.LIVE.PacketWriter, SendDataOptions.Reliable);
                                     }
                                 }
@@ -198,7 +198,7 @@ namespace AC
             {
                 // Slot 0 holds the lowest score after Sort, so a new player replaces it; Sort then
                 // moves the entry to its ranked place.
-                avatarTopScore[0].AvatarDescription = new AvatarDescription(avaterDesc);
+                avatarTopScore[0].AvatarDescription = new AvatarDescription(avatarDescription);
                 avatarTopScore[0].Distance = distance;
                 avatarTopScore[0].GamerTag = gamerTag;
                 avatarTopScore[0].Position = new Vector3(-1, 0, distance * -1);
@@ -220,7 +220,7 @@ namespace AC
                                     Main.LIVE.PacketWriter.Write((int)1);
                                     Main.LIVE.PacketWriter.Write(gamerTag);
                                     Main.LIVE.PacketWriter.Write(distance);
-                                    Main.LIVE.PacketWriter.Write(avaterDesc);
+                                    Main.LIVE.PacketWriter.Write(avatarDescription);
                                     gamer.SendData(Main.LIVE.PacketWriter, SendDataOptions.Reliable);
                                 }
                             }
@@ -242,7 +242,7 @@ namespace AC
                                     Main.LIVE.PacketWriter.Write((int)1);
                                     Main.LIVE.PacketWriter.Write(gamerTag);
                                     Main.LIVE.PacketWriter.Write(distance);
-                                    Main.LIVE.PacketWriter.Write(avaterDesc);
+                                    Main.LIVE.PacketWriter.Write(avatarDescription);
                                     gamer.SendData(Main.LIVE.PacketWriter, SendDataOptions.Reliable);
                                 }
                             }
@@ -272,7 +272,7 @@ namespace AC
                 }
                 else
                 {
-                    Main.Leaderboard.TopFriends.Add(new TopXML(gamerTag, distance, avaterDesc));
+                    Main.Leaderboard.TopFriends.Add(new TopXML(gamerTag, distance, avatarDescription));
                 }
             }
 
@@ -292,7 +292,7 @@ namespace AC
                         }
                         else
                         {
-                            Main.Leaderboard.TopFriends.Add(new TopXML(gamerTag, distance, avaterDesc));
+                            Main.Leaderboard.TopFriends.Add(new TopXML(gamerTag, distance, avatarDescription));
                         }
                         break;
                     }
