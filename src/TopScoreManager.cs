@@ -31,15 +31,15 @@ namespace AC
             font = game.Content.Load<SpriteFont>("Fonts/TopScores");
 
             // Every top-score avatar is built from this one shared set of eight preset animations.
-            AvatarAnimation[] avatarAnimation = new AvatarAnimation[8];     // 8
-            avatarAnimation[0] = new AvatarAnimation((AvatarAnimationPreset)0);
-            avatarAnimation[1] = new AvatarAnimation((AvatarAnimationPreset)1);
-            avatarAnimation[2] = new AvatarAnimation((AvatarAnimationPreset)2);
-            avatarAnimation[3] = new AvatarAnimation((AvatarAnimationPreset)22);
-            avatarAnimation[4] = new AvatarAnimation((AvatarAnimationPreset)23);
-            avatarAnimation[5] = new AvatarAnimation((AvatarAnimationPreset)21);
-            avatarAnimation[6] = new AvatarAnimation((AvatarAnimationPreset)9);
-            avatarAnimation[7] = new AvatarAnimation((AvatarAnimationPreset)30);
+            AvatarAnimation[] avatarAnimation = new AvatarAnimation[8];
+            avatarAnimation[0] = new AvatarAnimation(AvatarAnimationPreset.Stand0);
+            avatarAnimation[1] = new AvatarAnimation(AvatarAnimationPreset.Stand1);
+            avatarAnimation[2] = new AvatarAnimation(AvatarAnimationPreset.Stand2);
+            avatarAnimation[3] = new AvatarAnimation(AvatarAnimationPreset.FemaleLaugh);
+            avatarAnimation[4] = new AvatarAnimation(AvatarAnimationPreset.FemaleCry);
+            avatarAnimation[5] = new AvatarAnimation(AvatarAnimationPreset.FemaleConfused);
+            avatarAnimation[6] = new AvatarAnimation(AvatarAnimationPreset.Wave);
+            avatarAnimation[7] = new AvatarAnimation(AvatarAnimationPreset.MaleCry);
 
             // Initialize Top
             for (int i = 0; i < avatarTopScore.Length; i++)
