@@ -80,7 +80,7 @@ namespace AC
         /// Every slot is read with no null check, so all 101 must hold a TopScore before this is
         /// called.
         /// </summary>
-        private bool DoesPlayerExits(string gamerTag)
+        private bool DoesPlayerExist(string gamerTag)
         {
             for (int i = 0; i < topScores.Length; i++)
             {
@@ -118,22 +118,22 @@ namespace AC
                 // is shifted to x -2 so the two do not overlap.
                 if (i > 0)
                 {
-                    float distan = topScores[i].AvatarTopScore.Position.Z - topScores[i - 1].AvatarTopScore.Position.Z;
-                    if (distan < -1f)
+                    float gap = topScores[i].AvatarTopScore.Position.Z - topScores[i - 1].AvatarTopScore.Position.Z;
+                    if (gap < -1f)
                         topScores[i - 1].AvatarTopScore.Position = new Vector3(-2, 0, topScores[i - 1].AvatarTopScore.Position.Z);
                 }
 
                 // Find last character
                 string lastChar = "th";
-                int lastTwoChars;
-                // Only the last digit is kept, despite the variable's name. For example, 23 gives
-                // 3 and so "rd", while 101 gives 1 and so "st".
+                int lastDigit;
+                // Only the last digit is kept. For example, 23 gives 3 and so "rd", while 101 gives
+                // 1 and so "st".
                 if (topScores[i].Position > 9)
-                    lastTwoChars = Convert.ToInt16(topScores[i].Position.ToString().Remove(0, topScores[i].Position.ToString().Length - 1));
+                    lastDigit = Convert.ToInt16(topScores[i].Position.ToString().Remove(0, topScores[i].Position.ToString().Length - 1));
                 else
-                    lastTwoChars = topScores[i].Position;
+                    lastDigit = topScores[i].Position;
 
-                switch (lastTwoChars)
+                switch (lastDigit)
                 {
                     case 0: lastChar = "th"; break;
                     case 1:
