@@ -64,7 +64,7 @@ namespace AC
         private AvatarRenderer avatarRenderer;
         private LGSE.AvatarBlendedAnimation blendedAnimation;
         private AvatarAnimation[] avatarAnimations;
-        private int tempAnimation;
+        private int currentAnimation;
 
         /// <summary>
         /// Requires at least 8 animations, since indices 0 to 7 are used. A random avatar shows
@@ -109,18 +109,18 @@ namespace AC
                 // LeftShoulder cycles through animations 0 to 7, wrapping to 0.
                 if (Main.Input.IsNewButtonPress(Buttons.LeftShoulder, null))
                 {
-                    tempAnimation++;
+                    currentAnimation++;
 
-                    if (tempAnimation > 7)
+                    if (currentAnimation > 7)
                     {
-                        tempAnimation = 0;
+                        currentAnimation = 0;
                     }
-                    blendedAnimation.Play(avatarAnimations[tempAnimation], true);
+                    blendedAnimation.Play(avatarAnimations[currentAnimation], true);
                 }
                 bool isFinished = false;
                 // Once the current clip reaches its full length, a random one of the first 8
                 // restarts from zero.
-                if (avatarAnimations[tempAnimation].CurrentPosition == avatarAnimations[tempAnimation].Length)
+                if (avatarAnimations[currentAnimation].CurrentPosition == avatarAnimations[currentAnimation].Length)
                 {
                     isFinished = true;
                 }
@@ -142,9 +142,9 @@ namespace AC
 
         private void PlayRandomIdle()
         {
-            tempAnimation = GameHelper.Random.Next(8);
-            avatarAnimations[tempAnimation].CurrentPosition = TimeSpan.Zero;
-            blendedAnimation.Play(avatarAnimations[tempAnimation], true);
+            currentAnimation = GameHelper.Random.Next(8);
+            avatarAnimations[currentAnimation].CurrentPosition = TimeSpan.Zero;
+            blendedAnimation.Play(avatarAnimations[currentAnimation], true);
         }
 
         public void Draw(GameTime gameTime)
