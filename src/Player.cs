@@ -153,7 +153,7 @@ namespace AC
 
             isAttached = false;
             // The radius-4 sphere is re-centred on the position every update.
-            StartBoundingSphere = new BoundingSphere(position, 4f); ;
+            StartBoundingSphere = new BoundingSphere(position, 4f);
             
             // The profile picture is read only when a controlling player is set. ChangePlayer
             // reads it with no such check, so it requires one.
@@ -235,8 +235,7 @@ namespace AC
             // Power is floored at 0.2, so jumpSpeed is at least 200. For example, power 1.2 at
             // pitch 0 and dt about 0.0167 gives a Z velocity of about -20.
             if (power < 0.2f) power = 0.2f;
-            float temp = speed * power;
-            jumpSpeed = temp;
+            jumpSpeed = speed * power;
             isAiming = false;
             // Launch velocity is scaled by this one frame's elapsed time, so a longer frame gives
             // a faster launch.
