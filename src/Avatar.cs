@@ -259,7 +259,6 @@ namespace AC
         static void BonesToWorldSpace(AvatarRenderer renderer, IList<Matrix> animationBones, List<Matrix> boneToUpdate)
         {
             IList<Matrix> bindPose = renderer.BindPose;
-            IList<Matrix> animBones = animationBones;
             IList<int> parentBones = renderer.ParentBones;
 
             // This relies on every parent index being lower than its child index. A parent must
@@ -270,7 +269,7 @@ namespace AC
                 Matrix parentMatrix = (parentBones[i] == -1) ? renderer.World : boneToUpdate[parentBones[i]];
                 // Each bone goes from animation-local to bind pose to parent, in that
                 // multiplication order.
-                boneToUpdate[i] = Matrix.Multiply(Matrix.Multiply(animBones[i], bindPose[i]), parentMatrix);
+                boneToUpdate[i] = Matrix.Multiply(Matrix.Multiply(animationBones[i], bindPose[i]), parentMatrix);
             }
         }
 
