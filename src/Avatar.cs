@@ -230,12 +230,12 @@ namespace AC
         {
             try
             {
-                if (!(avatarRenderer == null))
+                if (avatarRenderer != null)
                 {
                     avatarRenderer.Draw(currentBoneTransforms, customExpression);
                     try
                     {
-                        if (!(avatarRenderer == null))
+                        if (avatarRenderer != null)
                         {
                             // Bone 19 is taken as the centre of the 0.4 hit sphere and bone 14 as
                             // the 0.2 neck sphere. Both are refreshed only during Draw, so they
