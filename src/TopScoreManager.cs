@@ -307,7 +307,7 @@ namespace AC
             {
                 Main.Leaderboard.FriendsBest = Main.Leaderboard.TopFriends[0];
             }
-            catch { };
+            catch { }
         }
 
         public void Update(GameTime gameTime, Player player)
