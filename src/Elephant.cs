@@ -24,7 +24,7 @@ namespace AC
         FadeTimer timeSinceHitBum;
         FadeTimer popupTime;
         FadeTimer waitWhilstLaughing;
-        FadeTimer popdowTime;
+        FadeTimer popdownTime;
         bool hitBum;
         bool inBum;
         bool laughed;
@@ -60,7 +60,7 @@ namespace AC
                 hyena = content.Load<Texture2D>("Animals/Hyena");
                 timeSinceHitBum = new FadeTimer();
                 popupTime = new FadeTimer();
-                popdowTime = new FadeTimer();
+                popdownTime = new FadeTimer();
                 waitWhilstLaughing = new FadeTimer();
             }
         }
@@ -78,7 +78,7 @@ namespace AC
             timeSinceHitBum.TransitionPosition = 0;
             popupTime.TransitionPosition = 0;
             waitWhilstLaughing.TransitionPosition = 0;
-            popdowTime.TransitionPosition = 0;
+            popdownTime.TransitionPosition = 0;
             inBum = false;
             bumTime.TransitionPosition = 0;
         }
@@ -132,7 +132,7 @@ namespace AC
 
                 if (waitWhilstLaughing.TransitionPosition == 1)
                 {
-                    popdowTime.UpdateTransition(gameTime, TimeSpan.FromSeconds(500.0 / 1000.0), 1);
+                    popdownTime.UpdateTransition(gameTime, TimeSpan.FromSeconds(500.0 / 1000.0), 1);
                 }
                 base.Update(gameTime);
             }
@@ -268,13 +268,13 @@ namespace AC
                     float yPosition;
                     // The hyena rises from y 720 to 580 and later drops from 600 to 720, so it
                     // jumps 20 pixels when the drop begins.
-                    if (popdowTime.TransitionPosition == 0)
+                    if (popdownTime.TransitionPosition == 0)
                     {
                         yPosition = MathHelper.SmoothStep(720, 580, popupTime.TransitionPosition);
                     }
                     else
                     {
-                        yPosition = MathHelper.SmoothStep(600, 720, popdowTime.TransitionPosition);
+                        yPosition = MathHelper.SmoothStep(600, 720, popdownTime.TransitionPosition);
                     }
 
                     // The laugh plays once, when the rise ends; Reset allows the next one.

@@ -29,7 +29,7 @@ namespace AC
         /// These run as a chain: each one only advances once the previous reaches 1. The durations
         /// passed are 1.5, 0.5, 1.5 and 0.5 s, 4 s in total.
         /// </summary>
-        private FadeTimer timeSinceHitBum, popupTime, waitWhilstLaughing, popdowTime;
+        private FadeTimer timeSinceHitBum, popupTime, waitWhilstLaughing, popdownTime;
         private bool hitPoo;
         private bool isInPoo;
         private bool laughed;
@@ -56,7 +56,7 @@ namespace AC
 
             timeSinceHitBum = new FadeTimer();
             popupTime = new FadeTimer();
-            popdowTime = new FadeTimer();
+            popdownTime = new FadeTimer();
             waitWhilstLaughing = new FadeTimer();
         }
 
@@ -74,7 +74,7 @@ namespace AC
             this.timeSinceHitBum.TransitionPosition = 0;
             this.popupTime.TransitionPosition = 0;
             this.waitWhilstLaughing.TransitionPosition = 0;
-            this.popdowTime.TransitionPosition = 0;
+            this.popdownTime.TransitionPosition = 0;
             this.bumTime.TransitionPosition = 0;
 
         }
@@ -124,7 +124,7 @@ namespace AC
                 timer.UpdateTransition(gameTime, TimeSpan.FromSeconds(2), 1);
                 player.Velocity = new Vector3(0);
                 player.CannedAnimation = true;
-                if (this.popdowTime.TransitionPosition == 1)
+                if (this.popdownTime.TransitionPosition == 1)
                 {
                     isInPoo = false;
                     Main.TurnEnded = true;
@@ -208,7 +208,7 @@ namespace AC
 
             if (waitWhilstLaughing.TransitionPosition == 1)
             {
-                popdowTime.UpdateTransition(gameTime, TimeSpan.FromSeconds(0.5), 1);                
+                popdownTime.UpdateTransition(gameTime, TimeSpan.FromSeconds(0.5), 1);                
             }
 
             base.Update(gameTime);
@@ -235,10 +235,10 @@ namespace AC
                 float offSet;
                 // The hyena slides up from Y 720 to 580. The popdown starts at 600, so the sprite
                 // drops 20 px as it begins. Random.Next(2) adds 0 or 1 px of jitter.
-                if (popdowTime.TransitionPosition == 0)
+                if (popdownTime.TransitionPosition == 0)
                     offSet = MathHelper.SmoothStep(720, 580, popupTime.TransitionPosition);
                 else
-                    offSet = MathHelper.SmoothStep(600, 720, popdowTime.TransitionPosition);
+                    offSet = MathHelper.SmoothStep(600, 720, popdownTime.TransitionPosition);
 
                 // The laugh plays once, when the rise ends; Reset allows the next one.
                 if (popupTime.TransitionPosition == 1 && !laughed)
