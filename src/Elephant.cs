@@ -289,7 +289,7 @@ namespace AC
                     spriteBatch.Begin();
                     // A random 0 or 1 pixel jitter makes the hyena shake; drawn at 0.3 scale, 700
                     // pixels left of the elephant's screen X.
-                    spriteBatch.Draw(hyena, new Vector2(vector.X - 700f, yPosition + GameHelper.Random.Next(2)), new Rectangle?(new Rectangle(0, 0, hyena.Width, hyena.Height)), Color.White, 0.0f, new Vector2(), 0.3f, SpriteEffects.None, 0.0f);
+                    spriteBatch.Draw(hyena, new Vector2(vector.X - 700f, yPosition + GameHelper.Random.Next(2)), new Rectangle(0, 0, hyena.Width, hyena.Height), Color.White, 0.0f, new Vector2(), 0.3f, SpriteEffects.None, 0.0f);
                     spriteBatch.End();
                     // SpriteBatch changes render states, so 3D drawing states are restored before
                     // later models draw.
