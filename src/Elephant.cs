@@ -86,7 +86,7 @@ namespace AC
         public override void Update(GameTime gameTime)
         {
             {
-                TimeSpan ss = new TimeSpan((long)(this.animSpeed * gameTime.ElapsedGameTime.Ticks));
+                TimeSpan elapsedTime = new TimeSpan((long)(this.animSpeed * gameTime.ElapsedGameTime.Ticks));
 
                 worldMatrix = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(this.Rotation.Y),
                                                                 MathHelper.ToRadians(this.Rotation.X),
@@ -103,7 +103,7 @@ namespace AC
                 stopBox = recalculateBoundingBox(new Vector3(-1.2807542f, 1.6299992f, 3.8394797f), new Vector3(0.95030856f, 2.7621982f, 3.1745322f));
                 NoSpawnHere = recalculateBoundingBox(new Vector3(-2.061472f, -0.31999993f, 6.344555f), new Vector3(2.0543575f, 5.834423f, -4.3938913f));
 
-                animation.Update(ss, true, worldMatrix);
+                animation.Update(elapsedTime, true, worldMatrix);
 
                 // Once a one-off clip such as BumShot ends, the elephant falls back to looping
                 // Idle.
@@ -285,11 +285,11 @@ namespace AC
                         laughed = true;
                     }
 
-                    Vector3 vector = Project(position, Main.Graphics.GraphicsDevice.Viewport, Main.Camera, Matrix.Identity);
+                    Vector3 screenPosition = Project(position, Main.Graphics.GraphicsDevice.Viewport, Main.Camera, Matrix.Identity);
                     spriteBatch.Begin();
                     // A random 0 or 1 pixel jitter makes the hyena shake; drawn at 0.3 scale, 700
                     // pixels left of the elephant's screen X.
-                    spriteBatch.Draw(hyena, new Vector2(vector.X - 700f, yPosition + GameHelper.Random.Next(2)), new Rectangle(0, 0, hyena.Width, hyena.Height), Color.White, 0.0f, new Vector2(), 0.3f, SpriteEffects.None, 0.0f);
+                    spriteBatch.Draw(hyena, new Vector2(screenPosition.X - 700f, yPosition + GameHelper.Random.Next(2)), new Rectangle(0, 0, hyena.Width, hyena.Height), Color.White, 0.0f, new Vector2(), 0.3f, SpriteEffects.None, 0.0f);
                     spriteBatch.End();
                     // SpriteBatch changes render states, so 3D drawing states are restored before
                     // later models draw.
