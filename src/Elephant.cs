@@ -233,11 +233,11 @@ namespace AC
             }
         }
 
-        public bool isCollidingWithBum(BoundingSphere bbox)
+        public bool isCollidingWithBum(BoundingSphere sphere)
         {
             {
                 // Also sets hitBum, which starts the hyena popup chain in Update.
-                if (bbox.Intersects(this.assBox) == true)
+                if (sphere.Intersects(this.assBox) == true)
                 {
                     hitBum = true;
                     return true;
@@ -246,10 +246,10 @@ namespace AC
             }
         }
 
-        public bool isCollidingWithJump(BoundingSphere bbox)
+        public bool isCollidingWithJump(BoundingSphere sphere)
         {
             {
-                if (bbox.Intersects(this.jumpBox) == true)
+                if (sphere.Intersects(this.jumpBox) == true)
                 {
                     return true;
                 }
