@@ -64,7 +64,7 @@ namespace AC
             {
                 // Scales elapsed time by animSpeed, e.g. 1.0 plays at normal rate and 0.5 would
                 // advance a 16 ms frame by 8 ms.
-                TimeSpan ss = new TimeSpan((long)(this.animSpeed*gameTime.ElapsedGameTime.Ticks));
+                TimeSpan elapsedTime = new TimeSpan((long)(this.animSpeed*gameTime.ElapsedGameTime.Ticks));
 
                 worldMatrix = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(this.Rotation.Y),
                                                                 MathHelper.ToRadians(this.Rotation.X),
@@ -79,7 +79,7 @@ namespace AC
                 collisionBox = this.recalculateBoundingBox(new Vector3(-1.8126941f, 0.000000f, -4.525461f), new Vector3(2.1147027f, 14.992203f, 8.124573f));
                 NoSpawnHere = recalculateBoundingBox(new Vector3(-2.3452005f, 0.000000f, 9.35425f), new Vector3(2.084262f, 6.967254f, -5.3002186f));
 
-                animation.Update(ss, true, worldMatrix);
+                animation.Update(elapsedTime, true, worldMatrix);
                 base.Update(gameTime);
             }
         }
