@@ -166,7 +166,7 @@ namespace AC
                 // Spheres are refreshed in Draw, so Collisions uses positions from the last drawn
                 // frame; the stop set is pushed 1.0 along local Z from the bounce set.
                 UpdateBoundingSpheres(this.boundingSpheres, 0f);
-                UpdateBoundingSpheres2(this.boundingSpheresStop, 1.0f);
+                UpdateStopBoundingSpheres(this.boundingSpheresStop, 1.0f);
                 base.Draw(gameTime, spriteBatch);
             }
         }
@@ -191,7 +191,7 @@ namespace AC
 
         // Helper for updating the list of world-space bounding spheres
         // by applying skinning to the local-space mesh spheres.
-        void UpdateBoundingSpheres2(BoundingSphere[] bounding, float offset)
+        void UpdateStopBoundingSpheres(BoundingSphere[] bounding, float offset)
         {
             Matrix[] bones = animation.GetWorldTransforms();
 
