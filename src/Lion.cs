@@ -101,8 +101,8 @@ namespace AC
                 player.BouncePlayer(gameTime, 1.1f);
                 CollideOnce = true;
 
-                Cue s = Main.SoundBank.GetCue("Lion");
-                s.Play();
+                Cue soundCue = Main.SoundBank.GetCue("Lion");
+                soundCue.Play();
 
                 Main.DisplayMessage.ShowMessage("Lion - Bounce x" + player.AnimalHitsInARow, "");
             }
@@ -111,8 +111,8 @@ namespace AC
                 player.BounceBack(gameTime);
                 CollideOnce = true;
 
-                Cue s = Main.SoundBank.GetCue("Lion");
-                s.Play();
+                Cue soundCue = Main.SoundBank.GetCue("Lion");
+                soundCue.Play();
 
                 Main.DisplayMessage.ShowMessage("Lion - Bounce x" + player.AnimalHitsInARow, "");
             }
