@@ -50,9 +50,9 @@ namespace AC
             // Starts whichever clip the dictionary enumerates first. With no clips, the lookup
             // below fails.
             string clipName = "";
-            foreach (var clipsToPlay in skinningData.AnimationClips)
+            foreach (var pair in skinningData.AnimationClips)
             {
-                clipName = clipsToPlay.Key;
+                clipName = pair.Key;
                 break;
             }
 
