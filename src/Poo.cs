@@ -232,13 +232,13 @@ namespace AC
             if (timeSinceHitBum.TransitionPosition == 1)
             {
 
-                float offSet;
+                float yPosition;
                 // The hyena slides up from Y 720 to 580. The popdown starts at 600, so the sprite
                 // drops 20 px as it begins. Random.Next(2) adds 0 or 1 px of jitter.
                 if (popdownTime.TransitionPosition == 0)
-                    offSet = MathHelper.SmoothStep(720, 580, popupTime.TransitionPosition);
+                    yPosition = MathHelper.SmoothStep(720, 580, popupTime.TransitionPosition);
                 else
-                    offSet = MathHelper.SmoothStep(600, 720, popdownTime.TransitionPosition);
+                    yPosition = MathHelper.SmoothStep(600, 720, popdownTime.TransitionPosition);
 
                 // The laugh plays once, when the rise ends; Reset allows the next one.
                 if (popupTime.TransitionPosition == 1 && !laughed)
@@ -249,7 +249,7 @@ namespace AC
                 }
                 // Screen position of the dung. The hyena is drawn 350 px to its left at 0.3 scale.
                 Vector3 vec = LGSE.Utils.Project(this.position, Main.Graphics.GraphicsDevice.Viewport, Main.Camera.ProjectionMatrix, Main.Camera.ViewMatrix, Matrix.Identity);
-                spriteBatch.Draw(hyena, new Vector2(vec.X - 350, offSet + GameHelper.Random.Next(2)), new Rectangle(0, 0, hyena.Width, hyena.Height), Color.White, 0, new Vector2(), 0.3f, SpriteEffects.None, 0);
+                spriteBatch.Draw(hyena, new Vector2(vec.X - 350, yPosition + GameHelper.Random.Next(2)), new Rectangle(0, 0, hyena.Width, hyena.Height), Color.White, 0, new Vector2(), 0.3f, SpriteEffects.None, 0);
             }
             
             flies.Draw(gameTime, spriteBatch);
