@@ -77,31 +77,29 @@ namespace AC
         /// </summary>
         protected BoundingBox recalculateBoundingBox(Vector3 point1, Vector3 point2)
         {
-            Vector3 temp1 = point1;
-            Vector3 temp2 = point2;
             // Rotation can swap which corner is smaller on any axis, so the components are
             // reordered after transforming.
-            temp1 = Vector3.Transform(point1, worldMatrix);
-            temp2 = Vector3.Transform(point2, worldMatrix);
+            Vector3 min = Vector3.Transform(point1, worldMatrix);
+            Vector3 max = Vector3.Transform(point2, worldMatrix);
 
-            Vector3 min = temp1;
+            Vector3 firstCorner = min;
 
-            if (temp2.X < temp1.X)
-                temp1.X = temp2.X;
-            if (temp2.Y < temp1.Y)
-                temp1.Y = temp2.Y;
-            if (temp2.Z < temp1.Z)
-                temp1.Z = temp2.Z;
+            if (max.X < min.X)
+                min.X = max.X;
+            if (max.Y < min.Y)
+                min.Y = max.Y;
+            if (max.Z < min.Z)
+                min.Z = max.Z;
 
-            if (temp2.X < min.X)
-                temp2.X = min.X;
-            if (temp2.Y < min.Y)
-                temp2.Y = min.Y;
-            if (temp2.Z < min.Z)
-                temp2.Z = min.Z;
+            if (max.X < firstCorner.X)
+                max.X = firstCorner.X;
+            if (max.Y < firstCorner.Y)
+                max.Y = firstCorner.Y;
+            if (max.Z < firstCorner.Z)
+                max.Z = firstCorner.Z;
 
             //make max and min the new point1 and point2 of the skinned model
-            return new BoundingBox(temp1, temp2);
+            return new BoundingBox(min, max);
         }
     }
 }
