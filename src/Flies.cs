@@ -36,9 +36,7 @@ namespace AC
 
         public void Update(GameTime gameTime)
         {
-            Viewport wholeViewport = new Viewport();
-
-            wholeViewport = Main.Graphics.GraphicsDevice.Viewport;
+            Viewport wholeViewport = Main.Graphics.GraphicsDevice.Viewport;
 
             // The world matrix is Identity, so the point is projected as given.
             Vector3 pos = Project(Position, wholeViewport, Main.Camera, Matrix.Identity);
@@ -51,8 +49,8 @@ namespace AC
         {
             // The point is moved into the world matrix's local space, then Project applies that
             // matrix again, so it ends up in world space.
-            Vector4 tranformation = Vector4.Transform(new Vector4(point, 1), Matrix.Invert(world));
-            Vector3 projection = wholeViewport.Project(new Vector3(tranformation.X, tranformation.Y, tranformation.Z), camera.ProjectionMatrix, camera.ViewMatrix, world);
+            Vector4 transformation = Vector4.Transform(new Vector4(point, 1), Matrix.Invert(world));
+            Vector3 projection = wholeViewport.Project(new Vector3(transformation.X, transformation.Y, transformation.Z), camera.ProjectionMatrix, camera.ViewMatrix, world);
 
             return projection;
         }
