@@ -37,13 +37,13 @@ namespace AC
 
             // Takes whichever clip the dictionary enumerates first; if the model has no clips, the
             // lookup below throws.
-            foreach (KeyValuePair<string, AnimationClip> clip in skinningData.AnimationClips)
+            foreach (KeyValuePair<string, AnimationClip> pair in skinningData.AnimationClips)
             {
-                clipName = clip.Key;
+                clipName = pair.Key;
                 break;
             }
-            AnimationClip clip2 = skinningData.AnimationClips[clipName];
-            animation.StartClip(clip2, true);
+            AnimationClip clip = skinningData.AnimationClips[clipName];
+            animation.StartClip(clip, true);
 
             animSpeed = 1f;
 

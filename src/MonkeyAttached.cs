@@ -43,12 +43,12 @@ namespace AC
             // Starts whichever clip the dictionary enumerates last. ChangeAnimation below replaces
             // it right away with "Grab".
             String clipName = "";
-            foreach (KeyValuePair<String, AnimationClip> clip in skinningData.AnimationClips)
+            foreach (KeyValuePair<String, AnimationClip> pair in skinningData.AnimationClips)
             {
-                clipName = clip.Key;
+                clipName = pair.Key;
             }
-            AnimationClip clip2 = skinningData.AnimationClips[clipName];
-            animation.StartClip(clip2, true);
+            AnimationClip clip = skinningData.AnimationClips[clipName];
+            animation.StartClip(clip, true);
 
             this.animSpeed = 1f;
             this.ChangeAnimation("Grab");

@@ -37,9 +37,9 @@ namespace AC
             // Starts the first clip the dictionary yields. The model must also contain the
             // "Bounce" and "Idle" clips, or the lookups throw.
             String name = "";
-            foreach (KeyValuePair<string, AnimationClip> tmpClip in skinningData.AnimationClips)
+            foreach (KeyValuePair<string, AnimationClip> pair in skinningData.AnimationClips)
             {
-                name = tmpClip.Key;
+                name = pair.Key;
                 break;
             }
 
