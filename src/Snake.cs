@@ -83,7 +83,7 @@ namespace AC
         {
             // Scales elapsed ticks by animSpeed. With animSpeed 1 the clip plays at real time, and
             // 0.5 would play it at half speed.
-            long time = (long)(animSpeed * (float)gameTime.ElapsedGameTime.Ticks);
+            long time = (long)(animSpeed * gameTime.ElapsedGameTime.Ticks);
 
             TimeSpan ts = new TimeSpan(time);
 

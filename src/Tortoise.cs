@@ -58,7 +58,7 @@ namespace AC
         public override void Update(GameTime gameTime)
         {
             // animSpeed scales elapsed ticks, so 1.0 plays at real time.
-            long timeElapsed = (long)(animSpeed * (float)gameTime.ElapsedGameTime.Ticks);
+            long timeElapsed = (long)(animSpeed * gameTime.ElapsedGameTime.Ticks);
 
             TimeSpan time = new TimeSpan(timeElapsed);
 
