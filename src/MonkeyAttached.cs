@@ -28,7 +28,7 @@ namespace AC
         Matrix[] bones;
 
         // World Matrix
-        Matrix worldMatrix = Microsoft.Xna.Framework.Matrix.Identity;
+        Matrix worldMatrix = Matrix.Identity;
 
 
         public override void LoadContent(ContentManager content)
@@ -73,7 +73,7 @@ namespace AC
             // update. They assume position and rotation are reset elsewhere before each update.
             position.Y += 2.5f;
             rotation.X += MathHelper.ToRadians(-90);
-            worldMatrix = Microsoft.Xna.Framework.Matrix.CreateFromYawPitchRoll(Rotation.Y, Rotation.X, Rotation.Z) * Microsoft.Xna.Framework.Matrix.CreateScale(Scale) * Microsoft.Xna.Framework.Matrix.CreateTranslation(Position);
+            worldMatrix = Matrix.CreateFromYawPitchRoll(Rotation.Y, Rotation.X, Rotation.Z) * Matrix.CreateScale(Scale) * Matrix.CreateTranslation(Position);
             animation.Update(elapsedTime, true, worldMatrix);
             // When a clip ends, the animation falls back to "Idle".
             if (this.animation.hasAnimationEnded)
