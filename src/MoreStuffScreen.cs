@@ -23,7 +23,7 @@ namespace AC
         /// <summary>
         /// Index of the image shown, from 0 to 4.
         /// </summary>
-        int i;
+        int imageIndex;
         public MoreStuffScreen()
             : base("Cool Stuff")
         {
@@ -44,11 +44,11 @@ namespace AC
 
         void next_Selected(object sender, PlayerIndexEventArgs e)
         {
-            i++;
+            imageIndex++;
             // Wraps 4 back to 0 so Next loops through the five images.
-            if (i > 4)
+            if (imageIndex > 4)
             {
-                i = 0;
+                imageIndex = 0;
             }
         }
 
@@ -66,7 +66,7 @@ namespace AC
         {
             ScreenManager.SpriteBatch.Begin();
  
-            switch (i)
+            switch (imageIndex)
             {
                 case 0:
                     // Fades the image with the screen's transition alpha.
