@@ -73,18 +73,18 @@ namespace AC
             // The first three awards stack down from Y 240 at X 240, 100 apart. The fourth brings
             // Y back to 240 (540 - 300) and moves to X 740. Awards after the sixth keep stacking
             // down in that column.
-            int PosX = 240;
-            int PosY = 240;
-            int NumCount = 0;
+            int posX = 240;
+            int posY = 240;
+            int index = 0;
             foreach(Award a in Main.Awards.Awards)
             {
-                if (NumCount == 3) PosY -= 300;
-                if (NumCount > 2) PosX = 740;
+                if (index == 3) posY -= 300;
+                if (index > 2) posX = 740;
                 // Offsets follow the menu position plus 500 vertically, so the awards move with
                 // the menu.
-                DrawAward(Main.Awards.Awards[NumCount], new Vector2(PosX + Main.menu.Position.X, PosY + Main.menu.Position.Y +500f));
-                PosY += 100;
-                NumCount++;
+                DrawAward(Main.Awards.Awards[index], new Vector2(posX + Main.menu.Position.X, posY + Main.menu.Position.Y +500f));
+                posY += 100;
+                index++;
             }
             
 			ScreenManager.SpriteBatch.End();
