@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using Microsoft;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
